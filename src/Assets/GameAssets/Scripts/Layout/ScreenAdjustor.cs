@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class ScreenAdjustor : MonoBehaviour
+{
+    [SerializeField]
+    private float preferredWidth = 762f;
+    [SerializeField]
+    private float horizontalPadding = 150f;
+
+    public float ScaleValue
+    {
+        get; private set;
+    }
+
+    private void Awake()
+    {
+        float width = Reg.ScreenSize.x - horizontalPadding * 2f;
+        float s = width / preferredWidth;
+        if(s >= 1)
+        {
+            ScaleValue = 1f;
+        }
+        else
+        {
+            ScaleValue = s;
+            var rectTrans = GetComponent<RectTransform>();
+            rectTrans.localScale = new Vector3(ScaleValue, ScaleValue, 1f);
+        }
+    }
+}

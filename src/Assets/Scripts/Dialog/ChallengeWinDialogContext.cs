@@ -1,0 +1,10 @@
+public class ChallengeWinDialogContext : DialogContext {
+    public ChallengeWinDialogContext(int currentLevel) : base() {
+        CurrentLevel = currentLevel;
+    }
+
+    public int CurrentLevel {
+        get;
+        private set;
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+public class UpgradeSucceedDialogContext : DialogContext
+{
+    public Action callback;
+
+    public UpgradeSucceedDialogContext() : base(null) { }
+}

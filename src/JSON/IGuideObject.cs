@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IGuideObject
+{
+	void OnAttach(DialogBase dialog);
+
+	void OnDetach();
+}

@@ -1,0 +1,8 @@
+public struct LandingRewardInfo
+{
+	public LandingRewardType ItemType;
+
+	public int Count;
+
+	public int Index;
+}

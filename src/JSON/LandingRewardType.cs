@@ -1,0 +1,5 @@
+public enum LandingRewardType
+{
+	Coin,
+	Bomb
+}

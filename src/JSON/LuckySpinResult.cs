@@ -1,0 +1,9 @@
+public enum LuckySpinResult
+{
+	DiamondPackA,
+	DiamondPackB,
+	DiamondPackC,
+	DiamondPackD,
+	UseHint,
+	WatchAdToHint
+}

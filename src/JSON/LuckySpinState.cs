@@ -1,0 +1,7 @@
+internal enum LuckySpinState
+{
+	Ready,
+	Stopping,
+	Claim,
+	Closed
+}

@@ -1,0 +1,6 @@
+public enum ParticleMoveType
+{
+	LeftUp,
+	RightUp,
+	Circle
+}

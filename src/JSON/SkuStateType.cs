@@ -1,0 +1,6 @@
+public enum SkuStateType
+{
+	Normal,
+	Hot,
+	Best
+}

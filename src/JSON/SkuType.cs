@@ -1,0 +1,6 @@
+public enum SkuType
+{
+	Invalid,
+	RemoveAds,
+	Price
+}

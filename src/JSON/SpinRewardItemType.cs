@@ -1,0 +1,8 @@
+public enum SpinRewardItemType
+{
+	CoinPack,
+	EscapeObject,
+	RemoveAds,
+	Random,
+	Empty
+}

@@ -1,0 +1,8 @@
+public struct SpinRewardItemValue
+{
+	public SpinRewardItemType itemType;
+
+	public int itemValue;
+
+	public float chance;
+}

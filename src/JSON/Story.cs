@@ -1,0 +1,7 @@
+public enum Story
+{
+	stickman,
+	uniform,
+	challenge,
+	nothing
+}

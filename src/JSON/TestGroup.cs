@@ -1,0 +1,12 @@
+public enum TestGroup
+{
+	None,
+	A,
+	B,
+	C,
+	D,
+	E,
+	F,
+	G,
+	H
+}

@@ -1,0 +1,6 @@
+public enum TransitionType
+{
+	None,
+	Flash,
+	Blind
+}

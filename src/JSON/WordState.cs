@@ -1,0 +1,6 @@
+public enum WordState
+{
+	CORRECT_ANSWER,
+	WRONG_ANSWER,
+	ILLEGAL_WORD
+}

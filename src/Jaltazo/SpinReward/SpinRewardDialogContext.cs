@@ -1,0 +1,4 @@
+public class SpinRewardDialogContext : DialogContext
+{
+    public SpinRewardDialogContext() : base(null) { }
+}

@@ -1,0 +1,10 @@
+using Reg;
+using UnityEngine;
+using UnityEngine.UI;
+public class OpenDoorAnimDialog : DramaDialog
+{
+	public override DialogType DialogType
+	{
+		get { return DialogType.OpenDoorAnimDialog; }
+	}
+}

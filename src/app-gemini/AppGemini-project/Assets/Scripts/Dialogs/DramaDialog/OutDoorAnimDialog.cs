@@ -1,0 +1,10 @@
+using Reg;
+using UnityEngine;
+using UnityEngine.UI;
+public class OutDoorAnimDialog : DramaDialog
+{
+    public override DialogType DialogType
+	{
+		get { return DialogType.OutDoorAnimDialog; }
+	}
+}
