@@ -1,0 +1,138 @@
+// Stand-in for Unity's AndroidJavaClass/AndroidJavaObject and the phone's Java side behind them: a phone with no network, no store and no ad; AndroidPhone lets a test set answers and send messages.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject : IDisposable
+    {
+        internal readonly string m_ClassName;
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            m_ClassName = className ?? "";
+            AndroidPhone.Log(m_ClassName, "<init>", args);
+        }
+        protected AndroidJavaObject(string className, bool quiet) { m_ClassName = className ?? ""; }
+
+        public void Call(string methodName, params object[] args) { AndroidPhone.Invoke(m_ClassName, methodName, args); }
+        public T Call<T>(string methodName, params object[] args) { return AndroidPhone.Invoke<T>(m_ClassName, methodName, args); }
+        public void CallStatic(string methodName, params object[] args) { AndroidPhone.Invoke(m_ClassName, methodName, args); }
+        public T CallStatic<T>(string methodName, params object[] args) { return AndroidPhone.Invoke<T>(m_ClassName, methodName, args); }
+        public T Get<T>(string fieldName) { return AndroidPhone.Invoke<T>(m_ClassName, fieldName, new object[0]); }
+        public T GetStatic<T>(string fieldName) { return AndroidPhone.Invoke<T>(m_ClassName, fieldName, new object[0]); }
+        public void Set<T>(string fieldName, T val) { AndroidPhone.Log(m_ClassName, fieldName, new object[] { val }); }
+        public void SetStatic<T>(string fieldName, T val) { AndroidPhone.Log(m_ClassName, fieldName, new object[] { val }); }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className, true) { }
+    }
+
+    // The phone's Java side, and the test API. A call answers what a test set with Answer(method, value), else
+    // default(T) ("" for a string). buyCoins(sku) is answered on a later frame through the message the Java side
+    // sends: PaymentController.PaymentFailure(sku) (PaymentSuccess if a test answered "buyCoins" with true).
+    // verifyGiftCode(code) is answered only if a test answered "verifyGiftCode" with the server's json: then
+    // GiftCodeManager.OnGiftCodeVerificationCallback(json) on a later frame. Ads: none is ever loaded; nothing is sent.
+    public static class AndroidPhone
+    {
+        public static List<string> Calls = new List<string>();
+        static readonly Dictionary<string, object> s_Answers = new Dictionary<string, object>();
+        static List<KeyValuePair<string, string[]>> s_Queue = new List<KeyValuePair<string, string[]>>();
+        static bool s_Hooked;
+
+        // what CallStatic<T>(javaMethod, ...) returns from now on (any class)
+        public static void Answer(string javaMethod, object value) { s_Answers[javaMethod] = value; }
+
+        // UnitySendMessage(gameObjectName, method, message): delivered on the next frame, as Unity delivers the Java side's messages
+        public static void Send(string gameObjectName, string method, string message)
+        {
+            Hook();
+            s_Queue.Add(new KeyValuePair<string, string[]>(gameObjectName, new[] { method, message ?? "" }));
+        }
+
+        public static void Reset()
+        {
+            Calls = new List<string>();
+            s_Answers.Clear();
+            s_Queue.Clear();
+        }
+
+        static void Hook()
+        {
+            if (s_Hooked) return;
+            s_Hooked = true;
+            PlayerLoop.Update += Deliver;
+            PlayerLoop.Reset += () => s_Queue.Clear();
+        }
+
+        static void Deliver()
+        {
+            if (s_Queue.Count == 0) return;
+            var now = s_Queue;
+            s_Queue = new List<KeyValuePair<string, string[]>>();
+            foreach (var m in now)
+            {
+                var go = GameObject.Find(m.Key);
+                if (go == null) { Debug.LogError("UnitySendMessage: object " + m.Key + " not found"); continue; }
+                var msg = m.Value;
+                Engine.Safe(() => go.SendMessage(msg[0], msg[1], SendMessageOptions.RequireReceiver));
+            }
+        }
+
+        internal static void Log(string className, string method, object[] args)
+        {
+            var cls = className.Substring(className.LastIndexOf('.') + 1);
+            Calls.Add(cls + "." + method + "(" + string.Join(", ", (args ?? new object[0]).Select(Show)) + ")");
+        }
+        static string Show(object a)
+        {
+            if (a == null) return "null";
+            if (a is bool) return (bool)a ? "true" : "false";
+            return Convert.ToString(a, CultureInfo.InvariantCulture);
+        }
+
+        internal static void Invoke(string className, string method, object[] args)
+        {
+            Log(className, method, args);
+            React(method, args);
+        }
+
+        internal static T Invoke<T>(string className, string method, object[] args)
+        {
+            Log(className, method, args);
+            React(method, args);
+            object v;
+            if (s_Answers.TryGetValue(method, out v))
+            {
+                if (v == null) return default(T);
+                if (v is T) return (T)v;
+                try { return (T)Convert.ChangeType(v, typeof(T), CultureInfo.InvariantCulture); }
+                catch (Exception) { return default(T); }
+            }
+            if (typeof(T) == typeof(string)) return (T)(object)"";
+            return default(T);
+        }
+
+        // what the Java side sends back for the calls that answer through a message
+        static void React(string method, object[] args)
+        {
+            string first = args != null && args.Length > 0 && args[0] != null ? Convert.ToString(args[0], CultureInfo.InvariantCulture) : "";
+            object v;
+            switch (method)
+            {
+                case "buyCoins":
+                    bool paid = s_Answers.TryGetValue("buyCoins", out v) && v is bool && (bool)v;
+                    Send("PaymentController", paid ? "PaymentSuccess" : "PaymentFailure", first);
+                    break;
+                case "verifyGiftCode":
+                    if (s_Answers.TryGetValue("verifyGiftCode", out v) && v is string)
+                        Send("GiftCodeManager", "OnGiftCodeVerificationCallback", (string)v);
+                    break;
+            }
+        }
+    }
+}
