@@ -2,7 +2,7 @@ public interface IPlatformAPI
 {
 	void Initialize();
 
-	void ReportEvent(string category, string action, string label);
+	void ReportEvent(string category, string action, string label = "");
 
 	void ReportRealTimeEvent(string category, string action, string label);
 

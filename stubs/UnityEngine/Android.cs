@@ -33,7 +33,7 @@ namespace UnityEngine
     }
 
     // The phone's Java side, and the test API. A call answers what a test set with Answer(method, value), else
-    // default(T) ("" for a string). buyCoins(sku) is answered on a later frame through the message the Java side
+    // default(T) ("" for a string). buyCoins(sku) is answered a second later through the message the Java side
     // sends: PaymentController.PaymentFailure(sku) (PaymentSuccess if a test answered "buyCoins" with true).
     // verifyGiftCode(code) is answered only if a test answered "verifyGiftCode" with the server's json: then
     // GiftCodeManager.OnGiftCodeVerificationCallback(json) on a later frame. Ads: none is ever loaded; nothing is sent.
@@ -41,21 +41,30 @@ namespace UnityEngine
     {
         public static List<string> Calls = new List<string>();
         static readonly Dictionary<string, object> s_Answers = new Dictionary<string, object>();
-        static List<KeyValuePair<string, string[]>> s_Queue = new List<KeyValuePair<string, string[]>>();
+        static List<KeyValuePair<float, string[]>> s_Queue = new List<KeyValuePair<float, string[]>>();   // (due time, [object, method, message])
         static bool s_Hooked;
 
         // what CallStatic<T>(javaMethod, ...) returns from now on (any class)
         public static void Answer(string javaMethod, object value) { s_Answers[javaMethod] = value; }
 
         // UnitySendMessage(gameObjectName, method, message): delivered on the next frame, as Unity delivers the Java side's messages
-        public static void Send(string gameObjectName, string method, string message)
+        public static void Send(string gameObjectName, string method, string message) { Send(gameObjectName, method, message, 0f); }
+
+        // ... or after that much time (the store's purchase sheet stays up a while before it answers)
+        static void Send(string gameObjectName, string method, string message, float after)
         {
             Hook();
-            s_Queue.Add(new KeyValuePair<string, string[]>(gameObjectName, new[] { method, message ?? "" }));
+            s_Queue.Add(new KeyValuePair<float, string[]>(Time.unscaledTime + after, new[] { gameObjectName, method, message ?? "" }));
         }
+
+        static string s_Toast;
+        static float s_ToastAt;
+        // the toast on the screen now, or null
+        internal static string ShownToast() { return s_Toast != null && Time.unscaledTime >= s_ToastAt && Time.unscaledTime - s_ToastAt < 2f ? s_Toast : null; }
 
         public static void Reset()
         {
+            s_Toast = null;
             Calls = new List<string>();
             s_Answers.Clear();
             s_Queue.Clear();
@@ -72,14 +81,15 @@ namespace UnityEngine
         static void Deliver()
         {
             if (s_Queue.Count == 0) return;
-            var now = s_Queue;
-            s_Queue = new List<KeyValuePair<string, string[]>>();
+            float t = Time.unscaledTime;
+            var now = s_Queue.FindAll(m => m.Key <= t);
+            s_Queue.RemoveAll(m => m.Key <= t);
             foreach (var m in now)
             {
-                var go = GameObject.Find(m.Key);
-                if (go == null) { Debug.LogError("UnitySendMessage: object " + m.Key + " not found"); continue; }
+                var go = GameObject.Find(m.Value[0]);
+                if (go == null) { Debug.LogError("UnitySendMessage: object " + m.Value[0] + " not found"); continue; }
                 var msg = m.Value;
-                Engine.Safe(() => go.SendMessage(msg[0], msg[1], SendMessageOptions.RequireReceiver));
+                Engine.Safe(() => go.SendMessage(msg[1], msg[2], SendMessageOptions.RequireReceiver));
             }
         }
 
@@ -126,7 +136,10 @@ namespace UnityEngine
             {
                 case "buyCoins":
                     bool paid = s_Answers.TryGetValue("buyCoins", out v) && v is bool && (bool)v;
-                    Send("PaymentController", paid ? "PaymentSuccess" : "PaymentFailure", first);
+                    Send("PaymentController", paid ? "PaymentSuccess" : "PaymentFailure", first, 1f);
+                    break;
+                case "showToast":   // the phone shows the text for about 2 s (Toast.LENGTH_SHORT); Host.Screen prints it
+                    s_Toast = first; s_ToastAt = Time.unscaledTime;
                     break;
                 case "verifyGiftCode":
                     if (s_Answers.TryGetValue("verifyGiftCode", out v) && v is string)

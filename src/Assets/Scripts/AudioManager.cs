@@ -31,7 +31,7 @@ public class AudioManager : MonoSingleton<AudioManager>
             dest = Resources.Load<AudioClip>(path);
         }
 
-        GetComponent<AudioSource>().volume = volume;
+        soundEffect.volume = volume;
         PlaySound(dest);
     }
 

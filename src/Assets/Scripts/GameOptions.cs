@@ -40,6 +40,7 @@ public class GameOptions
             {
                 _isBgMusicOn = value;
                 CPlayerPrefs.SetBool("options_bg_muisc_on", _isBgMusicOn);
+                CPlayerPrefs.Save();
             }
         }
     }
@@ -56,6 +57,7 @@ public class GameOptions
             {
                 _isBtnSoundOn = value;
                 CPlayerPrefs.SetBool("options_button_sound_on", _isBtnSoundOn);
+                CPlayerPrefs.Save();
             }
         }
     }

@@ -110,6 +110,6 @@ public class GiftManager
     private GiftType GetRandomSpinType()
     {
         int rate = UnityEngine.Random.Range(0, 2);
-        return (rate == 1) ? GiftType.TEST_TIME : GiftType.SLOW_TIME;
+        return (rate == 1) ? GiftType.SpinReward : GiftType.SpinReward_Box;
     }
 }

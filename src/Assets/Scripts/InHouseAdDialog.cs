@@ -5,7 +5,7 @@ using UnityEngine.Video;
 
 public class InHouseAdDialogContext : DialogContext
 {
-	public InHouseAdDialogContext() : base(null) { }
+	public InHouseAdDialogContext() : base() { }
 
 	public InHouseAdLargeImg InHouseAdLargeImg { get; set; }
 }

@@ -222,7 +222,7 @@ public class SignInReward : MonoBehaviour
         {
             CPlayerPrefs.SetBool("is_first_open_reward", true);
             CPlayerPrefs.SetInt("already_landing_count", landingCount);
-            int offsetDay = (CPlayerPrefs.GetDateTime("landing_reward_date_time", DateTime.Now) - DateTime.Now).Days;
+            int offsetDay = (DateTime.Now - CPlayerPrefs.GetDateTime("landing_reward_date_time", DateTime.Now)).Days;
             if (offsetDay < 1)
             {
                 if (!UserStrategy.IsFirstLaunch())

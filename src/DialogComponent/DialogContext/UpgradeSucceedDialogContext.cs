@@ -4,5 +4,5 @@ public class UpgradeSucceedDialogContext : DialogContext
 {
     public Action callback;
 
-    public UpgradeSucceedDialogContext() : base(null) { }
+    public UpgradeSucceedDialogContext() : base() { }
 }

@@ -1,4 +1,4 @@
 public class SpinRewardDialogContext : DialogContext
 {
-    public SpinRewardDialogContext() : base(null) { }
+    public SpinRewardDialogContext() : base() { }
 }

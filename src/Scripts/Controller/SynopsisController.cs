@@ -1,6 +1,6 @@
 using System.Linq;
 using DG.Tweening;
-using Reg;
+using static Reg;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -75,6 +75,7 @@ public class SynopsisController : SceneBaseController<SceneContext> {
 
     private void OnEnterLevel(AppEvent<int> evt) {
         currentLevelOrder = evt.Data;
+        preCollectableObject = newUnlockObject = null; currentDrama = null;
         if (ObjectManager.IsUnlockingObjectAtLevel(currentLevelOrder) && ObjectManager.IsObjectHaveTag(currentLevelOrder)) {
             ObjectManager.GetRangeObjects(currentLevelOrder, out preCollectableObject, out newUnlockObject);
         }
@@ -147,6 +148,7 @@ public class SynopsisController : SceneBaseController<SceneContext> {
             }
         }
         else {
+            if (currentDrama == null) { OnDramaCompleted(null); return; }
             //为了解决已经有drama动画显示了的情况下，还要强制显示升级dialog的问题
             if (GiftManager.Instance.canUpgradeLevels.Contains(currentLevelOrder) && newUnlockObject != null && !string.IsNullOrEmpty(newUnlockObject.GetDesc())) {
                 var upgradeDialogContext = new UpgradeDialogContext {
@@ -264,7 +266,7 @@ public class SynopsisController : SceneBaseController<SceneContext> {
             var dramaVo = new DramaVO {
                 Scene = "escape"
             };
-            DramaManager.ShowDramaAnimDialog(new DramaContext(currentLevelOrder, dramaVo, gameView.GetFloatVideoAd(), gameView.GetInHouseAdLargeImg(), true), null);
+            DramaManager.ShowDramaAnimDialog(new DramaContext(currentLevelOrder, dramaVo, gameView.GetFloatVideoAd(), gameView.GetInHouseAdLargeImg(), true, (MessageTracking)null), null);
 
             CPlayerPrefs.SetBool("pref_key_escaped", true);
             Reg.PlatformAPI.ReportEvent("escaped", GameData.GetLevelName(currentLevelOrder));

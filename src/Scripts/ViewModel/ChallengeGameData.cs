@@ -54,7 +54,7 @@ public static class ChallengeGameData {
       //該換下一天了
       //但若是已到最後一天則定成最後一天
       mCurrentLevel = 1;
-      mCurrentDay   = day + 1;
+      CPlayerPrefs.SetDateTime("last_challenge_time", DateTime.Now);
 
       if (day + 1 <= challengeVoList.NumDays) {
         //宣告重置
@@ -88,8 +88,8 @@ public static class ChallengeGameData {
   }
 
   public static void LoadProgress() {
-    if (CPlayerPrefs.GetBool("is_clear_progress_v3", true)) {
-      CPlayerPrefs.SetBool("is_clear_progress_v3", false);
+    if (CPlayerPrefs.GetBool("is_clear_challenge_progress_v3", true)) {
+      CPlayerPrefs.SetBool("is_clear_challenge_progress_v3", false);
       return;
     }
 

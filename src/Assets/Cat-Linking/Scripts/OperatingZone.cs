@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using MonoBehaviors;
 using DG.Tweening;
 using DG.Tweening.Core;
 
@@ -172,7 +171,7 @@ public class OperatingZone : MonoBehaviour
 
             if (containsFrozen)
             {
-                newLetterBox.SetLetter(LetterInfo.Create(progressInfo.Letters[lettersIndex], lettersIndex, progressInfo.FrozenPlies == 2 ? ColorState.BOMB_FROZEN_2 : ColorState.BOMB_FROZEN));
+                newLetterBox.SetLetter(LetterInfo.Create(progressInfo.Letters[lettersIndex], lettersIndex, progressInfo.FrozenPlies == 2 ? ColorState.FFOZENDOUBLE : ColorState.FFOZEN));
             }
             else
             {
@@ -544,7 +543,7 @@ public class OperatingZone : MonoBehaviour
         {
             if (correctLetters.Contains(box.LetterInfo.Letter))
             {
-                box.LetterInfo.state = isGreen ? ColorState.GREEN : ColorState.YELLOW;
+                box.LetterInfo.state = isGreen ? ColorState.BLUE : ColorState.YELLOW;
                 box.UpdateUI(false);
             }
         }
@@ -570,7 +569,7 @@ public class OperatingZone : MonoBehaviour
     {
         lastEndLetterBox.Clear();
         lastEndLetterBox = endLetterBox;
-        endLetterBox.Clear();
+        endLetterBox = new List<LetterBox>();
 
         string unNecessaryLetters = GetAllUselessletter();
         int bombCount;

@@ -25,7 +25,7 @@ public class AndroidAPI : IPlatformAPI
 		}
 	}
 
-	public void ReportEvent(string category, string action, string label){
+	public void ReportEvent(string category, string action, string label = ""){
 		if(analyticsHelperClass != null){
 			analyticsHelperClass.CallStatic("sendEvents", category, action, label);
 		}

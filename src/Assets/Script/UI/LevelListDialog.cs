@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using Reg;
+using static Reg;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Reg;
+using static Reg;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

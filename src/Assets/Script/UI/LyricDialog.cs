@@ -113,7 +113,7 @@ public class LyricDialog : DialogBase<LyricDialogContext>
         tweener.Kill();
         tweener = null;
         DidClose();
-        LevelClearDialogContext context = new LevelClearDialogContext(currentLevelOrder, isLastLevel, from: from);
+        LevelClearDialogContext context = new LevelClearDialogContext(currentLevelOrder, isLastLevel, null, null, from);
 
         DialogManager.ShowDialog(DialogType.LevelClearDialog, context, DialogShowOption.STACK);
     }

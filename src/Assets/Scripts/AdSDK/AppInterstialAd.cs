@@ -1,5 +1,10 @@
 public class AppInterstialAd
 {
+    public static class Placement
+    {
+        public const int LevelClearInterstial = 2;
+    }
+
     public static void LoadAd(int viewId)
     {
         if (Reg.PlatformAPI.IsAdFreeUser())

@@ -426,6 +426,12 @@ public class UserStrategy
 
     public static void ShowNotificationGuide()
     {
+        if (!CPlayerPrefs.GetBool(PrefKeys.PREF_KEY_SHOWN_NOTIFICATIN_GUIDE, false) && !GameOptions.Instance.IsNotificationOn)
+        {
+            CPlayerPrefs.SetBool(PrefKeys.PREF_KEY_SHOWN_NOTIFICATIN_GUIDE, true);
+            CPlayerPrefs.Save();
+            DialogManager.ShowDialog(DialogType.NotificationGuideDialog, new DialogContext("main"));
+        }
     }
 
     public static  bool IsShowFloatAd()

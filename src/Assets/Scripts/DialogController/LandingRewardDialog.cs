@@ -91,6 +91,7 @@ public class LandingRewardDialog : DialogBase<LandingRewardDialogContext>
         float spaceY = grid.spacing.y;
         float cellSizeY = grid.cellSize.y;
         LandingRewardItem itemSeven = Instantiate<LandingRewardItem>(sevenItemPrefab, scrollRect.content);
+        itemSeven.Init(info, 7, landingCount);
         itemSeven.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -(spaceY + cellSizeY / 2));
         closeButton.onClick.AddListener(OnReceiveClicked);
         receiveButton.onClick.AddListener(OnReceiveClicked);
@@ -129,7 +130,7 @@ public class LandingRewardDialog : DialogBase<LandingRewardDialogContext>
             return;
         }
         isClaimed = true;
-        if (info.ItemType == LandingRewardType.Diamonds)
+        if (info.ItemType == LandingRewardType.Coin)
         {
             AddDiamondsDialog.AddDiamonds(info.Count, null);
         }

@@ -1,4 +1,3 @@
-using Engine.Platform;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

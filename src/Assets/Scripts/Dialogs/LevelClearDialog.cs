@@ -350,11 +350,8 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
                 Reg.EventDispatcher.AddEventListener(AppEventType.ChapterClearLoaded, "WatchAdAnim", this, false);
             }
 
-            buttonSeq.AppendCallback(() =>
-            {
-                buttonSeq.Append(nextLevelButton.transform.DOScale(1.0f, 0.3f));
-                buttonSeq.Join(nextLevelButtonAlphaTweener.DOFade(1, 0.5f));
-            });
+            buttonSeq.Append(nextLevelButton.transform.DOScale(1.0f, 0.3f));
+            buttonSeq.Join(nextLevelButtonAlphaTweener.DOFade(1, 0.5f));
 
         }
         else
@@ -428,7 +425,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
             Reg.EventDispatcher.DispatchEvent(AppEventType.NextLevelClick);
             Reg.PlatformAPI.ReportEvent("level_clear", "click_next", isChapterEnd.ToString());
 
-            var levelIdString = string.Format("L{0:D3}_{1:D3}", currentLevelOrder, GameData.GetLevelInfoById(currentLevelOrder).Id);
+            var levelIdString = string.Format("L{0:D3}_{1:D3}", currentLevelOrder, GameData.GetLevelInfoByOrder(currentLevelOrder).Id);
             UserBehaviorUtil.TrackUserBehavior("level_clear", "next_level", levelIdString);
         }
         FirebaseAnalyticsUtil.recordUserBehavior("Finish_continue");

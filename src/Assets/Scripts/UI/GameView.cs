@@ -66,8 +66,8 @@ public class GameView : MonoBehaviour
         messageTracking = tracking;
         inputAnswer = new AnswerInfo(false);
 
-        wordPreviewer.Initialize();
-        operatingZone.Initialize();
+        wordPreviewer.Initialize(false);
+        operatingZone.Initialize(false);
         hud.Initialize(Story.stickman);
 
         RegEvents();
@@ -166,7 +166,7 @@ public class GameView : MonoBehaviour
         progressInfo = GameData.LevelProgressInfo;
         if (!string.IsNullOrEmpty(progressInfo.Answer) && !StringUtil.IsEqualToIgnoreCase(progressInfo.Answer, currentLevelVo.Answer))
         {
-            progressInfo = LevelProgressInfo.GenerateInfo(currentLevelOrder);
+            progressInfo = GameData.LevelProgressInfo = LevelProgressInfo.GenerateInfo(currentLevelOrder);
         }
 
         inputAnswer.Clear();
@@ -224,7 +224,7 @@ public class GameView : MonoBehaviour
         if (boolean_uniform && currentLevelOrder == 11 && 
             !CPlayerPrefs.GetBool("PromptUnlockDialog" , false))
         {
-            DialogManager.ShowDialog(DialogType.PromptUnlockDialog);
+            DialogManager.ShowDialog(DialogType.PromptUnlockDialog, new DialogContext("main"));
             CPlayerPrefs.SetBool("PromptUnlockDialog", true);
             CPlayerPrefs.Save();
         }
@@ -300,7 +300,7 @@ public class GameView : MonoBehaviour
 
     private UserAnswerState CheckUserAnswer(AnswerInfo userAnswer, string correctAnswer)
     {
-        return CheckUserAnswer(userAnswer.Value, correctAnswer);
+        return CheckUserAnswer(string.Concat(progressInfo.Answer.Select((c, i) => i < userAnswer.Letters.Count && userAnswer.Letters[i] != null ? userAnswer.Letters[i].Letter : c)), correctAnswer);
     }
 
     private UserAnswerState CheckUserAnswer(string userAnswer, string correctAnswer)
@@ -482,16 +482,17 @@ public class GameView : MonoBehaviour
             return;
         }
 
+        while (wordPreviewer.CurrentLetterIndex < progressInfo.LengthOfAnswer && wordPreviewer.letterCells[wordPreviewer.CurrentLetterIndex].LetterInfo != null) wordPreviewer.CurrentLetterIndex++;
         int cursor = wordPreviewer.CurrentLetterIndex;
 
         LetterInfo letter = evt.Data;
-        inputAnswer.Append(letter);
+        inputAnswer.Insert(cursor, letter);
         wordPreviewer.Append(letter, true);
         operatingZone.OnWordPreviewed(letter, cursor);
 
         wordPreviewer.PreviewCell(cursor, letter);
 
-        if (inputAnswer.NumLetters == currentLevelVo.LengthOfAnswer)
+        if (inputAnswer.NumLetters + progressInfo.HintLetter.Length == currentLevelVo.LengthOfAnswer)
         {
             _freeze = true;
             operatingZone.LetterBoxCloseClicked();
@@ -522,6 +523,7 @@ public class GameView : MonoBehaviour
                 HandleWrongAnswerWord(answerState);
 
                 CheckShowLucky();
+                CheckFreeBomb();
 
                 int wrongCount = UserBehaviour.Instance.GetWrongCount(GameData.CurrentLevel, Story.stickman);
                 if (wrongCount < 10)
@@ -534,6 +536,7 @@ public class GameView : MonoBehaviour
                 SoundHelper.Illegal();
 
                 CheckShowLucky();
+                CheckFreeBomb();
 
                 int illegalCount = UserBehaviour.Instance.GetIllegalCount(GameData.CurrentLevel, Story.stickman);
                 if (illegalCount < 10)
@@ -1233,7 +1236,7 @@ public class GameView : MonoBehaviour
 
         if (RandomUtil.GetBool(probability))
         {
-            DialogManager.ShowDialog(DialogType.FreeBombDialog);
+            DialogManager.ShowDialog(DialogType.FreeBombDialog, new DialogContext("main"));
             resetCount = 0;
         }
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Reg;
+using static Reg;
 using System.Linq;
 
 public class DialogManager {
@@ -100,6 +100,8 @@ public class DialogManager {
                     dialogQueue.RemoveAt(dialogQueue.Count - 1);
                     topIndex--;
                     dialog.OnEscapeClose();
+                    var current = GetCurrentDialog();
+                    if (null != current) current.OnRestore();
                 }
                 return true;
             }

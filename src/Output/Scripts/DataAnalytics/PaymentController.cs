@@ -26,7 +26,7 @@ public class PaymentController : MonoSingleton<PaymentController>
     private void PaymentSuccess(string msg)
     {
         LoadingDialog.EndLoading();
-        if (!currentSkuInfo.HasResult && string.Equals(msg, currentSkuInfo.Sku, System.StringComparison.CurrentCultureIgnoreCase))
+        if (currentSkuInfo != null && !currentSkuInfo.HasResult && string.Equals(msg, currentSkuInfo.Sku, System.StringComparison.CurrentCultureIgnoreCase))
         {
             currentSkuInfo.HasResult = true;
             SkuType t = currentSkuInfo.Type;
@@ -45,7 +45,7 @@ public class PaymentController : MonoSingleton<PaymentController>
     private void PaymentFailure(string msg)
     {
         LoadingDialog.EndLoading();
-        if (!currentSkuInfo.HasResult && string.Equals(msg, currentSkuInfo.Sku, System.StringComparison.CurrentCultureIgnoreCase))
+        if (currentSkuInfo != null && !currentSkuInfo.HasResult && string.Equals(msg, currentSkuInfo.Sku, System.StringComparison.CurrentCultureIgnoreCase))
         {
             currentSkuInfo.HasResult = true;
         }

@@ -5,7 +5,7 @@ using System;
 
 public class FreeCoinsClamDialogContext : DialogContext
 {
-    public FreeCoinsClamDialogContext() : base(null)
+    public FreeCoinsClamDialogContext() : base()
     {
     }
 

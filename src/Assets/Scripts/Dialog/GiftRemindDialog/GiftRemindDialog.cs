@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class GiftRemindDialogContext : DialogContext
 {
     public GiftRemindDialogContext()
-        : base(null)
+        : base()
     {
     }
 

@@ -74,7 +74,7 @@ public class GuideTutorialDialog : DialogBase<GuideTutorialDialogContext>
         clickButton.onClick.AddListener(OnClickButton);
     }
     private void OnClickButton() {
-        DidClose();
+        OnClose();
     }
     protected override void WillClose()
     {

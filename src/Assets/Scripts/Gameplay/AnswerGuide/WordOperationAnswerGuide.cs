@@ -1,4 +1,4 @@
-using Reg;
+using static Reg;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
@@ -121,7 +121,7 @@ public class WordOperationAnswerGuide : MonoBehaviour
                     if (box.LetterInfo.Letter.Equals(letter))
                     {
                         boxesAnswer.Add(box);
-                        continue;
+                        break;
                     }
                 }
             }

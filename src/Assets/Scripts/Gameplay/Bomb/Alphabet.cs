@@ -1,5 +1,5 @@
 using System;
-using Reg;
+using static Reg;
 using UnityEngine;
 
 public class Alphabet : MonoBehaviour

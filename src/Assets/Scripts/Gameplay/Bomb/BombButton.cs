@@ -1,4 +1,4 @@
-using Reg;
+using static Reg;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,4 @@
-using com.BeldeLin.FontRes;
 using DG.Tweening;
-using Reg.Achievement;
-using Reg.Achievement.Common;
 using UnityEngine;
 
 /// <summary>

@@ -110,7 +110,7 @@ public class SideStoryGameView : MonoBehaviour
         if (!string.IsNullOrEmpty(progressInfo.Answer) &&
             !StringUtil.IsEqualToIgnoreCase(progressInfo.Answer, currentLevelVo.Answer))
         {
-            progressInfo = LevelProgressInfo.GenerateSideStoryInfo(currentLevelOrder + 20000);
+            progressInfo = GameData.SideStoryLevelProgressInfo = LevelProgressInfo.GenerateSideStoryInfo(currentLevelOrder + 20000);
         }
 
         inputAnswer.Clear();
@@ -624,5 +624,17 @@ public class SideStoryGameView : MonoBehaviour
 
     private void OnDialogCleared(AppEvent evt)
     {
+    }
+
+    private void UseFreeBomb(AppEvent evt)
+    {
+        string s = operatingZone.GetAllUselessletter();
+        if (string.IsNullOrEmpty(s))
+        {
+            return;
+        }
+        int num = progressInfo.useBombCount == 0 && s.Length > 2 ? s.Length - 2 : 1;
+        operatingZone.SetUserlessLetters(s.Substring(0, num), true);
+        GameData.SaveSideProgress();
     }
 }

@@ -143,7 +143,7 @@ public class GameViewChallenge : MonoBehaviour
         progressInfo = ChallengeGameData.LevelProgressInfo;
         if (!string.IsNullOrEmpty(progressInfo.LevelProgressInfo.Answer) && !StringUtil.IsEqualToIgnoreCase(progressInfo.LevelProgressInfo.Answer, currentLevelVo.Answer))
         {//remove error data
-            progressInfo = ChallengeLevelProgressInfo.GenerateInfo(currentDay, currentOrder);
+            progressInfo = ChallengeGameData.LevelProgressInfo = ChallengeLevelProgressInfo.GenerateInfo(currentDay, currentOrder);
         }
         inputAnswer.Clear();
 

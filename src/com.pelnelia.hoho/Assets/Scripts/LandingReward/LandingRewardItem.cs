@@ -90,7 +90,7 @@ public class LandingRewardItem : MonoBehaviour
         }
         else
         {
-            if(landingRewardInfo.Index == 7)
+            if(itemCurrentIndex == 7)
             {
                 Item.sprite = sevenGiftSpr;
             }

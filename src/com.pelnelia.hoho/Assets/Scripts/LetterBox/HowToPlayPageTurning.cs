@@ -2,7 +2,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Reg;
+using static Reg;
 public class HowToPlayPageTurning : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     [SerializeField]

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Reg;
+using static Reg;
 public class LetterCellTip : MonoBehaviour
 {
 	public RectTransform MyTransform;

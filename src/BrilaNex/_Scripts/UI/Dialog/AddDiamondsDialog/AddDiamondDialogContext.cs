@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class AddDiamondsDialogContext : DialogContext {
     public AddDiamondsDialogContext(int diamondCount, Vector3 initPos, int showDiamondCount = -1, TweenCallback callback = null)
-        : base(null) {
+        : base() {
         DiamondCount = diamondCount;
         InitPos = initPos;
         CallBack = callback;

@@ -96,6 +96,7 @@ public class PauseDialog : DialogBase<DialogContext>
 
 	public override void OnEscapeClose()
 	{
+		Close();
 	}
 	
 	private void OnCloseClick()

@@ -194,7 +194,8 @@ public abstract class DramaDialog : DialogBase<DramaContext>
         {
             // 播放剧情
             var messageTracking = new MessageTracking() {Name = "game", Parent = dialogContext.From};
-            DramaVO dramaVo = DramaManager.GetDramaVoByTag(dramaStepVo.SkipTo);
+            DramaVO dramaVo = StringUtil.IsEqualToIgnoreCase("escape", dramaStepVo.SkipTo) ? new DramaVO {Scene = "escape"} : DramaManager.GetDramaVoByTag(dramaStepVo.SkipTo);
+            if (dramaVo.Scene == "escape") CPlayerPrefs.SetBool("pref_key_escaped", true);
             DramaManager.ShowDramaAnimDialog(new DramaContext(currentLevelOrder, dramaVo, dialogContext.FloatVideoAd, dialogContext.InHouseAdLargeImg, ignoreProgress, messageTracking), () =>
             {
                 Close();

@@ -1,0 +1,13 @@
+public enum ColorState
+{
+	None,
+	GRAY,
+	YELLOW,
+	GREEN,
+	BLUE,
+	HINT,
+	FFOZEN,
+	FFOZENDOUBLE,
+	BOMB_FROZEN,
+	BOMB_FROZEN_2
+}

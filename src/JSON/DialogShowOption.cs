@@ -1,0 +1,7 @@
+public enum DialogShowOption
+{
+	STACK,
+	REPLACE_CURRENT,
+	DONT_SHOW_IF_OTHERS_SHOWING,
+	TOAST
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GameVO : ScriptableObject
+{
+	public int NumberOfLevels;
+
+	public List<ChapterVO> Chapters;
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ObjectListVO : ScriptableObject
+{
+	public float TotalTunnelLength;
+
+	public List<ToolVO> Tools;
+
+	public List<ItemVO> Items;
+}

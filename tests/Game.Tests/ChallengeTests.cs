@@ -1,0 +1,153 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 8: the daily challenge (scene "DailyChallenge"), three levels a day with submit and coloured clues,
+/// then the rules of ChallengeGameData's day and level progression.
+/// </summary>
+public class ChallengeTests
+{
+    // a returning player with the challenge unlocked (level 30 passed) on Home
+    static void Home()
+    {
+        Fresh.Profile();
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        PlayerPrefs.SetInt("max_passed_level", 30);
+        PlayerPrefs.SetInt("current_level", 5);
+        UserStrategy.Launch();                                   // this process's launch: the second
+        Fresh.StartGame();
+        Assert.Equal("Home", Host.ActiveScene);
+    }
+
+    static void OpenDailyChallenge()
+    {
+        Assert.True(Host.Click("challengeButton"));
+        Host.Step(1f);
+        Assert.True(Host.Click("challengeButton_3"), Host.Screen());
+        Host.Step(3f);
+    }
+
+    static void Submit(string word)
+    {
+        foreach (var letter in word)
+        {
+            Assert.True(Host.Click(letter.ToString()), "no letter " + letter + "\n" + Host.Screen());
+            Host.Step(0.2f);
+        }
+        Assert.True(Host.Click("SubmitButton"), Host.Screen());
+    }
+
+    static bool Until(Func<bool> done, float seconds = 15f)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Step(0.1f);
+        return done();
+    }
+
+    static bool Shows(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
+
+    static LetterBox Box(char letter) { return OperatingZone.Instance.letterBoxes.Find(b => b.LetterInfo.Letter == letter); }
+
+    static void Win(string word, int coins)
+    {
+        int before = CurrencyManager.DiamondCount;
+        Submit(word);
+        Assert.True(Until(() => Shows("ChallengeWinDialog")), Host.Screen());
+        Assert.Contains("coinText \"+" + coins + "\"", Host.Screen());
+        Host.Step(3f);
+        Assert.Equal(before + coins, CurrencyManager.DiamondCount);
+        Assert.True(Host.Click("continueBtn"));
+        Host.Step(2f);
+    }
+
+    [Fact]
+    public void ThreeLevelsADayWithColouredCluesThenTheRewardUntilTheNextDay()
+    {
+        Home();
+        OpenDailyChallenge();
+        Assert.Equal("DailyChallenge", Host.ActiveScene);
+        Assert.Contains("missionText \"1/3\"", Host.Screen());
+
+        Submit("EAT");                                           // a word, but not the answer RED
+        Host.Step(3f);
+        Assert.Equal(ColorState.YELLOW, Box('E').LetterInfo.state);
+        Assert.Equal(ColorState.GRAY, Box('A').LetterInfo.state);
+        Assert.Equal(ColorState.GRAY, Box('T').LetterInfo.state);
+        Assert.Contains("(box_yellow)", Host.Screen());
+        Assert.False(Shows("ChallengeWinDialog"));
+
+        Win("RED", 4);
+        Assert.Contains("missionText \"2/3\"", Host.Screen());
+        Win("BLUE", 6);
+        Assert.Contains("missionText \"3/3\"", Host.Screen());
+        Win("GREEN", 10);
+        Assert.True(Shows("ChallengeRewardDialog"), Host.Screen());
+
+        Assert.True(Host.Click("homeBtn"));
+        Host.Step(3f);
+        Assert.Equal("Home", Host.ActiveScene);
+        OpenDailyChallenge();
+        Assert.Equal("Home", Host.ActiveScene);                   // the same day: the reward, not the levels
+        Assert.True(Shows("ChallengeRewardDialog"));
+
+        PlayerPrefs.SetString("last_challenge_time", DateTime.Now.AddDays(-1).AddMinutes(-1).ToString());
+        Assert.True(Host.Click("homeBtn"));
+        Host.Step(3f);
+        OpenDailyChallenge();
+        Assert.Equal("DailyChallenge", Host.ActiveScene);         // the next day it is offered again
+    }
+
+    [Fact]
+    public void AllLevelsOfADayAreNotOfferedUntilADayHasPassed()
+    {
+        Fresh.Profile();
+        Fresh.Launch();
+        ChallengeGameData.Init();
+        Assert.True(ChallengeGameData.CountinueToPlay());
+
+        ChallengeGameData.OnWin(1, 1);
+        Assert.Equal(2, ChallengeGameData.CurrentLevel);
+        ChallengeGameData.OnWin(1, 2);
+        Assert.Equal(3, ChallengeGameData.CurrentLevel);
+        Assert.True(ChallengeGameData.CountinueToPlay());
+        ChallengeGameData.OnWin(1, 3);                             // the last day of the data
+
+        Assert.Equal(1, ChallengeGameData.CurrentDay);
+        Assert.NotNull(ChallengeGameData.GetLevelInfoByOrder(ChallengeGameData.CurrentDay, ChallengeGameData.CurrentLevel));
+        Assert.False(ChallengeGameData.CountinueToPlay());
+        PlayerPrefs.SetString("last_challenge_time", DateTime.Now.AddHours(-23).ToString());
+        Assert.False(ChallengeGameData.CountinueToPlay());
+        PlayerPrefs.SetString("last_challenge_time", DateTime.Now.AddHours(-25).ToString());
+        Assert.True(ChallengeGameData.CountinueToPlay());
+    }
+
+    [Fact]
+    public void ALevelWonIsKeptAcrossALaunch()
+    {
+        Fresh.Profile();
+        Fresh.Launch();
+        ChallengeGameData.Init();
+        ChallengeGameData.OnWin(1, 1);
+
+        Fresh.Launch();
+        ChallengeGameData.LevelProgressInfo = null;
+        ChallengeGameData.Init();
+
+        Assert.Equal(2, ChallengeGameData.CurrentLevel);
+        Assert.Equal("BLUE", ChallengeGameData.LevelProgressInfo.LevelProgressInfo.Answer);
+    }
+
+    [Fact]
+    public void AnOldChallengeCacheIsClearedOnceThoughTheStoryClearedItsOwn()
+    {
+        Fresh.Profile();
+        Fresh.Platform();
+        CacheUtil.Save(new ChallengeLevelProgressInfo(1, 3, new LevelProgressInfo(3, "OLD", "OLDXY", "", "", false)), "cglvlpgr.dat");
+
+        Fresh.Launch();                                            // GameData.Init uses up its own clearing flag
+        ChallengeGameData.LevelProgressInfo = null;
+        ChallengeGameData.Init();
+
+        Assert.Equal("RED", ChallengeGameData.LevelProgressInfo.LevelProgressInfo.Answer);
+    }
+}

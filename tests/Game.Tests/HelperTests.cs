@@ -1,0 +1,212 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 6: the level helpers through the real "Main" scene: bomb, hint, shuffle, frozen letters, lucky spin,
+/// free coins by video.
+/// </summary>
+public class HelperTests
+{
+    // a returning player on the given story level in "Main"; prefs and phone answers as given
+    static void Level(int level, int freeBombs = 5, params (string method, object value)[] phone)
+    {
+        Fresh.Profile();
+        AndroidPhone.Reset();
+        foreach (var a in phone) AndroidPhone.Answer(a.method, a.value);
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        PlayerPrefs.SetInt("max_passed_level", level - 1);
+        PlayerPrefs.SetInt("current_level", level);
+        PlayerPrefs.SetInt("user_free_bomb_count", freeBombs);
+        PlayerPrefs.Save();
+        GameData.LevelProgressInfo = null;
+        Fresh.StartGame();
+        Assert.True(Host.Click("playButton"));
+        Host.Step(3f);
+        Assert.Equal("Main", Host.ActiveScene);
+    }
+
+    static bool Open(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
+    static LetterBox[] Boxes() { return GameObject.Find("centerPoint").GetComponentsInChildren<LetterBox>(true); }
+    static string Typed() { return string.Concat(GameObject.Find("containerTransform").GetComponentsInChildren<PreviewLetterCell>(true).Select(c => c.LetterInfo == null ? '_' : c.LetterInfo.Letter)); }
+    static void SetDiamonds(int n)
+    {
+        if (CurrencyManager.DiamondCount > n) CurrencyManager.SubDiamond(CurrencyManager.DiamondCount - n);
+        else if (CurrencyManager.DiamondCount < n) CurrencyManager.AddDiamond(n - CurrencyManager.DiamondCount);
+    }
+    static void Tap(string letters) { foreach (var c in letters) { Assert.True(Host.Click(c.ToString())); Host.Step(0.2f); } }
+
+    // ---------- bomb and hint ----------
+
+    [Fact]
+    public void BombGreysUselessLettersPayingAFreeBombThenDiamondsThenOpensTheShop()
+    {
+        Level(6, freeBombs: 1);   // TREE from six letters: two are useless
+        SetDiamonds(60);
+
+        Assert.True(Host.Click("bombButton"));
+        Host.Step(1f);
+        Console.WriteLine("DBG " + string.Join(",", Boxes().Select(b => b.LetterInfo.Letter + ":" + b.LetterInfo.state)) + " " + CurrencyManager.GetFreeBombCount());
+        Assert.Single(Boxes(), b => b.LetterInfo.state == ColorState.GRAY);
+        Assert.Equal(0, CurrencyManager.GetFreeBombCount());
+        Assert.Equal(60, CurrencyManager.DiamondCount);
+
+        Assert.True(Host.Click("bombButton"));
+        Host.Step(1f);
+        var grey = Boxes().Where(b => b.LetterInfo.state == ColorState.GRAY).Select(b => b.LetterInfo.Letter).ToArray();
+        Assert.Equal(2, grey.Length);
+        Assert.All(grey, c => Assert.DoesNotContain(c, "TREE"));
+        Assert.Equal(0, CurrencyManager.DiamondCount);
+
+        Assert.True(Host.Click("bombButton"));   // nothing useless left, no bomb, no diamonds: the shop
+        Host.Step(1f);
+        Assert.True(Open("ShopDialog"));
+    }
+
+    [Fact]
+    public void BombWithNoUselessLetterRevealsAHintAndThePlayerTypesTheRest()
+    {
+        Level(6);   // TREE, the T given as the level's hint
+        for (int i = 0; i < 3; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }
+        Assert.Equal("TR__", Typed());
+
+        Tap("E");
+        Assert.Equal("TRE_", Typed());
+        Host.Click("E"); Host.Step(0.05f);
+        Assert.Equal("TREE", Typed());
+        Host.Step(4f);
+        Assert.True(Open("LevelClearDialog"));
+    }
+
+    [Fact]
+    public void UndoAfterAHintTakesTheTappedCellsLetter()
+    {
+        Level(6);   // TREE, the T given as the level's hint
+        Tap("RE");
+        Assert.Equal("TRE_", Typed());
+        Assert.True(Host.Click("clickButton"));   // the newest shown cell: the E in cell 2
+        Host.Step(0.2f);
+        Assert.Equal("TR__", Typed());
+        Tap("EE");
+        Host.Step(4f);
+        Assert.True(Open("LevelClearDialog"));
+    }
+
+    // ---------- shuffle ----------
+
+    [Fact]
+    public void ShuffleMovesTheLetters()
+    {
+        Level(6);
+        var before = Boxes().Select(b => b.myRectTransform.anchoredPosition).ToArray();
+        bool moved = false;
+        for (int i = 0; i < 3 && !moved; i++)
+        {
+            Assert.True(Host.Click("shuffleButton"));
+            Host.Step(1f);
+            moved = Boxes().Select(b => b.myRectTransform.anchoredPosition).Where((p, k) => (p - before[k]).magnitude > 1f).Any();
+        }
+        Assert.True(moved);
+        Assert.Equal(before.Select(p => p.x + "," + p.y).OrderBy(s => s), Boxes().Select(b => b.myRectTransform.anchoredPosition).Select(p => Mathf.Round(p.x) + "," + Mathf.Round(p.y)).OrderBy(s => s));
+    }
+
+    // ---------- frozen letters ----------
+
+    [Fact]
+    public void FrozenLettersCannotBeTappedUntilABombThawsThem()
+    {
+        Level(12, 5, ("getFrozenAndBoomTestGroup", 2));   // KITCHEN, K frozen
+        var k = Boxes().Single(b => b.LetterInfo.Letter == 'K');
+        Assert.Equal(ColorState.FFOZEN, k.LetterInfo.state);
+
+        Assert.True(Host.Click("K"));
+        Host.Step(0.5f);
+        Assert.Equal("_______", Typed());
+
+        Assert.True(Host.Click("bombButton"));
+        Host.Step(1f);
+        Assert.Equal(ColorState.None, k.LetterInfo.state);
+        Assert.Equal(4, CurrencyManager.GetFreeBombCount());
+
+        Assert.True(Host.Click("K"));
+        Host.Step(0.5f);
+        Assert.Equal("K______", Typed());
+    }
+
+    // ---------- lucky spin ----------
+
+    [Fact]
+    public void LuckySpinAppearsAfterWrongAnswersFirstGivesTheHintThenPays()
+    {
+        Level(6);
+        SetDiamonds(60);
+        var button = GameObject.Find("luckySpinButton").GetComponent<RectTransform>();
+        float hidden = button.anchoredPosition.x;
+        for (int i = 0; i < 7; i++) { Tap("EER"); Host.Click("T"); Host.Step(1.5f); }   // EERT: not a word
+        Assert.True(button.anchoredPosition.x > hidden);
+
+        Assert.True(Host.Click("luckySpinButton"));
+        Host.Step(1f);
+        Assert.True(Open("LuckySpinDialog"));
+        Assert.True(Host.Click("spinButton"));
+        Host.Step(5f);
+        Assert.True(Host.Click("spinButton"));   // CLAIM
+        Host.Step(3f);
+        Assert.False(Open("LuckySpinDialog"));
+        Assert.Equal("TR__", Typed());   // the free hint
+
+        int before = CurrencyManager.DiamondCount;
+        UnityEngine.Random.InitState(1);
+        Assert.True(Host.Click("luckySpinButton"));
+        Host.Step(1f);
+        Assert.True(Host.Click("spinButton"));
+        Host.Step(5f);
+        Assert.True(Host.Click("spinButton"));
+        Host.Step(4f);
+        Assert.True(CurrencyManager.DiamondCount > before || Typed() == "TRE_");
+    }
+
+    // ---------- free coins by video ----------
+
+    [Fact]
+    public void FreeCoinsWithNoAdSaysTheAdIsNotReady()
+    {
+        Level(6);
+        Assert.True(Host.Click("freeCoinsButton"));
+        Host.Step(1f);
+        Assert.True(Open("FreeCoinsDialog"));
+        Assert.True(Host.Click("affirmButton"));
+        Host.Step(0.5f);
+        Assert.Contains("toast: Ads Not Ready!", Host.Screen());
+        Assert.False(Open("FreeCoinsClamDialog"));
+
+        Host.Step(3f);
+        Assert.True(Host.Click("freeCoinsButton"));   // the second time straight to the video
+        Host.Step(0.5f);
+        Assert.Contains("toast: Ads Not Ready!", Host.Screen());
+    }
+
+    [Fact]
+    public void ARewardedVideoThroughThePhonesAnswersPaysTheFreeCoins()
+    {
+        Level(6, 5, ("isAdLoaded", true), ("isAdLoadedWhenShow", true));
+        int before = CurrencyManager.DiamondCount;
+        AndroidPhone.Send("AndroidAdBridge", "OnAdLoaded", "4");
+        Host.Step(1f);
+
+        Assert.True(Host.Click("freeCoinsButton"));
+        Host.Step(1f);
+        Assert.True(Host.Click("affirmButton"));
+        Host.Step(0.5f);
+        Assert.Contains(AndroidPhone.Calls, c => c.EndsWith(".showAd(4)"));
+
+        AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", "4");
+        AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", "4");
+        Host.Step(1f);
+        Assert.True(Open("FreeCoinsClamDialog"));
+        Assert.True(Host.Click("clamButton"));
+        Host.Step(4f);
+        Assert.Equal(before + 60, CurrencyManager.DiamondCount);
+    }
+}

@@ -1,0 +1,187 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 12: the shop (packs bought through the phone, the free video item), the daily sign-in and the spin reward.
+/// </summary>
+public class ShopTests
+{
+    const string SignInConfig = "{\"signin_test\":1}";
+
+    // a returning player (not the first launch) on Home; the phone's remote config as given
+    static void Home(string config = null)
+    {
+        Fresh.Profile();
+        Reg.EventDispatcher = new AppEventDispatcher("Reg");            // a new process: no listeners left by earlier tests' objects
+        AndroidPhone.Reset();
+        if (config != null) AndroidPhone.Answer("getConfigString", config);
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        UserStrategy.Launch();                                           // this process's launch: the second
+        Fresh.StartGame();
+        Assert.Equal("Home", Host.ActiveScene);
+    }
+
+    static bool Open(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
+
+    static void OpenShop()
+    {
+        Assert.True(Host.Click("shopButton"));
+        Host.Step(1f);
+        Assert.True(Open("ShopDialog"));
+    }
+
+    static string LastBought()
+    {
+        var call = AndroidPhone.Calls.Last(c => c.Contains(".buyCoins("));
+        return call.Substring(call.IndexOf('(') + 1).TrimEnd(')');
+    }
+
+    // ---------- purchase ----------
+
+    [Fact]
+    public void APurchasePaidByThePhoneAddsThePacksDiamondsOnce()
+    {
+        Home();
+        OpenShop();
+        int before = CurrencyManager.DiamondCount;
+        AndroidPhone.Answer("buyCoins", true);
+
+        Assert.True(Host.Click("buyButton"));
+        Host.Step(Host.FrameTime);
+        Host.Step(5f);
+
+        var pack = SkuManager.GetAllSkuInfos().Single(s => s.Sku == LastBought());
+        Assert.Equal(before + pack.Diamonds, CurrencyManager.DiamondCount);
+        Assert.False(Open("LoadingDialog"));
+        Assert.False(Open("PaymentFailedDialog"));
+
+        AndroidPhone.Send("PaymentController", "PaymentSuccess", pack.Sku);   // the same answer again
+        Host.Step(5f);
+        Assert.Equal(before + pack.Diamonds, CurrencyManager.DiamondCount);
+    }
+
+    [Fact]
+    public void AnUnpaidPurchaseShowsLoadingThenPaymentFailedAndRetryBuysAgain()
+    {
+        Home();
+        OpenShop();
+        int before = CurrencyManager.DiamondCount;
+
+        Assert.True(Host.Click("buyButton"));
+        Host.Step(Host.FrameTime);
+        Assert.True(Open("LoadingDialog"));
+        Host.Step(1.5f);
+        Assert.False(Open("LoadingDialog"));
+        Assert.True(Open("PaymentFailedDialog"));
+
+        Assert.True(Host.Click("retryButton"));
+        Host.Step(1.5f);
+        Assert.Equal(2, AndroidPhone.Calls.Count(c => c.Contains(".buyCoins(")));
+        Assert.True(Open("PaymentFailedDialog"));
+        Assert.Equal(before, CurrencyManager.DiamondCount);
+
+        // the remove-ads purchase, and a reply with no purchase pending, do not throw
+        Assert.True(Host.Click("closeButton"));
+        Host.Step(1f);
+        Assert.True(Host.Click("RemoveAdButton"));
+        Host.Step(1.5f);
+        Assert.Equal("no_ads", LastBought());
+        Assert.True(Open("PaymentFailedDialog"));
+        AndroidPhone.Send("PaymentController", "PaymentFailure", "coin_1");
+        Host.Step(1f);
+        Assert.Equal(before, CurrencyManager.DiamondCount);
+    }
+
+    // ---------- the shop's video item ----------
+
+    [Fact]
+    public void TheShopVideoItemGivesSixtyDiamondsOnceWithoutAnAd()
+    {
+        Home();
+        OpenShop();
+        int before = CurrencyManager.DiamondCount;
+
+        Assert.True(Host.Click("watchButton"));
+        Host.Step(5f);
+        Assert.Equal(before + 60, CurrencyManager.DiamondCount);
+
+        Host.Click("watchButton");                 // later presses need an ad; the phone has none
+        Host.Step(5f);
+        Assert.Equal(before + 60, CurrencyManager.DiamondCount);
+    }
+
+    // ---------- daily sign-in ----------
+
+    static void ClaimSignIn()
+    {
+        Assert.True(Open("LandingRewardDialog"));
+        Assert.True(Host.Click("receiveButton"));
+        Host.Step(5f);
+        Assert.False(Open("LandingRewardDialog"));
+    }
+
+    static void NextDay()
+    {
+        var yesterday = DateTime.Now.AddDays(-1).AddMinutes(-1);
+        CPlayerPrefs.SetDateTime("landing_show_date_time", yesterday);
+        CPlayerPrefs.SetDateTime("landing_reward_date_time", yesterday);
+        CPlayerPrefs.Save();
+        Host.Reset();
+        AndroidPhone.Answer("getConfigString", SignInConfig);
+        Fresh.StartGame();
+        Host.Step(1f);
+    }
+
+    [Fact]
+    public void TheSignInOffersEachDaysRewardAndMovesTheDayOn()
+    {
+        Home(SignInConfig);
+        Host.Step(1f);
+        int before = CurrencyManager.DiamondCount;
+        ClaimSignIn();                                                   // day 1: 60 diamonds
+        Assert.Equal(before + 60, CurrencyManager.DiamondCount);
+        Assert.Equal(2, PlayerPrefs.GetInt("landing_reward_count"));
+
+        NextDay();                                                       // day 2: 100 diamonds
+        before = CurrencyManager.DiamondCount;
+        ClaimSignIn();
+        Assert.Equal(before + 100, CurrencyManager.DiamondCount);
+        Assert.Equal(3, PlayerPrefs.GetInt("landing_reward_count"));
+
+        NextDay();                                                       // day 3: 3 bombs
+        int bombs = CurrencyManager.GetFreeBombCount();
+        ClaimSignIn();
+        Assert.Equal(bombs + 3, CurrencyManager.GetFreeBombCount());
+        Assert.Equal(4, PlayerPrefs.GetInt("landing_reward_count"));
+
+        Host.Reset();                                                    // the same day: nothing offered
+        AndroidPhone.Answer("getConfigString", SignInConfig);
+        Fresh.StartGame();
+        Host.Step(1f);
+        Assert.False(Open("LandingRewardDialog"));
+    }
+
+    // ---------- spin reward ----------
+
+    [Fact]
+    public void TheSpinRewardPaysTheItemItStopsOn()
+    {
+        Home();
+        int before = CurrencyManager.DiamondCount;
+        DialogManager.ShowDialog(DialogType.SpinRewardDialog, new SpinRewardDialogContext(), DialogShowOption.STACK);
+        Host.Step(15f);
+
+        var item = UnityEngine.Object.FindObjectsOfType<SpinRewardItem>().Single(i => i.transform.Find("highlightImage").gameObject.activeSelf);
+        var text = item.transform.Find("itemText");
+        if (text.gameObject.activeSelf)
+            Assert.Equal(before + int.Parse(text.GetComponent<UnityEngine.UI.Text>().text.TrimStart('+')), CurrencyManager.DiamondCount);
+        else
+        {
+            Assert.True(Open("GiftRemindDialog"));                       // an escape object boosts some days
+            Assert.True(PlayerPrefs.GetInt("boost_until_day") > 0);
+            Assert.Equal(before, CurrencyManager.DiamondCount);
+        }
+    }
+}
