@@ -12,6 +12,7 @@ public class ChallengeTests
     static void Home()
     {
         Fresh.Profile();
+        Reg.EventDispatcher = new AppEventDispatcher("Reg");     // a new process: no listeners left by earlier tests' scenes
         PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
         PlayerPrefs.SetInt("max_passed_level", 30);
         PlayerPrefs.SetInt("current_level", 5);

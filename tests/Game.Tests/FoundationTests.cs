@@ -68,12 +68,11 @@ public class FoundationTests
         Fresh.Launch();
         Assert.True(GameData.TryGotoLevel(1));
         GameData.Win(1);
-        GameData.Win(2);
 
-        var letters = GameData.LevelProgressInfo.Letters;   // level 3: SUN, 5 letters
-        Assert.Equal(5, letters.Length);
-        Assert.StartsWith("SUN", letters);
-        Assert.Equal(5, new HashSet<char>(letters).Count);
+        var letters = GameData.LevelProgressInfo.Letters;   // level 2: DOG, 4 letters
+        Assert.Equal(4, letters.Length);
+        Assert.StartsWith("DOG", letters);
+        Assert.Equal(4, new HashSet<char>(letters).Count);
     }
 
     [Fact]

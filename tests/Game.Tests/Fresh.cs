@@ -14,6 +14,7 @@ public static class Fresh
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         Host.Reset();
+        Reg.EventDispatcher = new AppEventDispatcher("Reg");   // a new process: no listeners left by earlier tests
         return dir;
     }
 

@@ -107,4 +107,78 @@ public class GuideTests
         Assert.Contains("missionText \"2\"", Host.Screen());
         Assert.False(Open("GuideTutorialDialog"));
     }
+
+    [Fact]
+    public void Level4_TheBombGuideLiftsTheBombButton_UsingTheBombEndsIt()
+    {
+        Fresh.Profile();
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        PlayerPrefs.SetInt("max_passed_level", 3);
+        PlayerPrefs.SetInt("current_level", 4);
+        CPlayerPrefs.SetBool("all_guides_completed_v10", false);   // a player who started with the guides
+        CPlayerPrefs.SetString("guide_game_prelude", "{\"GroupKey\":\"game_prelude\",\"StepId\":2}");
+        PlayerPrefs.Save();
+        NewProcess();
+        Fresh.StartGame();
+        Assert.True(Host.Click("playButton"));
+        Host.Step(3f);
+        Assert.Equal("Main", Host.ActiveScene);
+        Host.Click("closeButton");   // the notification guide
+        Host.Step(1f);
+
+        Assert.True(Open("GuideTutorialDialog"));
+        Assert.Contains("tipText \"Bomb can help you to remove the unuseful letters.\"", Host.Screen());
+        Assert.Contains("bombButton [Button] {UIGuide}", Host.Screen());
+        Assert.Equal(1, Step("bomb"));
+
+        Assert.True(Host.Click("bombButton"));
+        Host.Step(1f);
+        Assert.True(Done("bomb"));
+        Assert.False(Open("GuideTutorialDialog"));
+        Assert.DoesNotContain("{UIGuide}", Host.Screen());
+        Assert.Contains(GameObject.Find("centerPoint").GetComponentsInChildren<LetterBox>(true), b => b.LetterInfo.state == ColorState.GRAY);
+    }
+
+    // ---------- the step rules ----------
+
+    [Fact]
+    public void StepsStartAtTheFirst_AnUnfinishedGuideRestartsInANewRun_AnEndedOneStaysEnded()
+    {
+        Fresh.Profile();
+        NewProcess(first: true);
+        GuideManager.Init();
+        Assert.Equal(0, Step("guide_1"));
+        Assert.Equal(1, Step("game_prelude"));
+        Assert.False(GuideManager.IsAllGuidesCompleted);
+
+        var record = GuideManager.GetGuideRecord("guide_1");
+        record.StepId = 2;
+        GuideManager.SaveGuideRecord("guide_1", record);
+        record = GuideManager.GetGuideRecord("bomb");
+        record.StepId = 2;
+        GuideManager.SaveGuideRecord("bomb", record);
+
+        Host.Reset();
+        NewProcess();
+        GuideManager.Init();
+        Assert.Equal(0, Step("guide_1"));   // back to its reset step
+        Assert.True(Done("bomb"));
+        Assert.False(GuideManager.IsAllGuidesCompleted);
+
+        foreach (var key in new[] { "game_prelude", "guide_1", "frozen", "blow_up" })
+        {
+            record = GuideManager.GetGuideRecord(key);
+            record.StepId = GuideManager.GetGroup(key).EndStepId;
+            GuideManager.SaveGuideRecord(key, record);
+        }
+        Assert.True(GuideManager.IsAllGuidesCompleted);      // every "normal" guide, whatever the challenge ones
+        Assert.False(GuideManager.IsAllChallengeGuidesCompleted);
+
+        Host.Reset();
+        NewProcess();
+        GuideManager.Init();
+        Assert.True(GuideManager.IsAllGuidesCompleted);
+        Assert.True(Done("guide_1"));
+        Assert.Equal(0, Step("challenge_letters_number"));
+    }
 }

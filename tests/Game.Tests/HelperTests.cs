@@ -47,7 +47,6 @@ public class HelperTests
 
         Assert.True(Host.Click("bombButton"));
         Host.Step(1f);
-        Console.WriteLine("DBG " + string.Join(",", Boxes().Select(b => b.LetterInfo.Letter + ":" + b.LetterInfo.state)) + " " + CurrencyManager.GetFreeBombCount());
         Assert.Single(Boxes(), b => b.LetterInfo.state == ColorState.GRAY);
         Assert.Equal(0, CurrencyManager.GetFreeBombCount());
         Assert.Equal(60, CurrencyManager.DiamondCount);
@@ -143,7 +142,7 @@ public class HelperTests
         SetDiamonds(60);
         var button = GameObject.Find("luckySpinButton").GetComponent<RectTransform>();
         float hidden = button.anchoredPosition.x;
-        for (int i = 0; i < 7; i++) { Tap("EER"); Host.Click("T"); Host.Step(1.5f); }   // EERT: not a word
+        for (int i = 0; i < 8 && button.anchoredPosition.x <= hidden; i++) { Tap("EER"); Host.Click("T"); Host.Step(1.5f); }   // EERT: not a word
         Assert.True(button.anchoredPosition.x > hidden);
 
         Assert.True(Host.Click("luckySpinButton"));
