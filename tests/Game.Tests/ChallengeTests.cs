@@ -69,6 +69,13 @@ public class ChallengeTests
         Assert.Equal("DailyChallenge", Host.ActiveScene);
         Assert.Contains("missionText \"1/3\"", Host.Screen());
 
+        Submit("TAD");                                           // not in the dictionary
+        Host.Step(0.5f);
+        Assert.True(Shows("Clue"));
+        Assert.Contains("clueText \"Not a legal word!\"", Host.Screen());
+        Host.Step(3f);
+        Assert.False(Shows("Clue"));
+
         Submit("EAT");                                           // a word, but not the answer RED
         Host.Step(3f);
         Assert.Equal(ColorState.YELLOW, Box('E').LetterInfo.state);
