@@ -158,7 +158,7 @@ public class ShopDialog : DialogBase<DialogContext>
 
     void OnRemoveAdClicked()
     {
-        MonoSingleton<PaymentController>.Instance.GotoPayment(new SkuInfo(0, "no_ads", 0f, 0, 0f) { Type = SkuType.RemoveAds });
+        Reg.PlatformAPI.BuyCoin("no_ads");
         FirebaseAnalyticsUtil.recordUserBehavior("Store_noads");
     }
 
