@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
+using System.Reflection.Emit;
 using UnityEngine;
 
 /// <summary>
@@ -7,15 +9,46 @@ using UnityEngine;
 /// </summary>
 public static class Fresh
 {
-    /// <summary>A new empty persistentDataPath, then Host.Reset() (PlayerPrefs re-read from it).</summary>
-    public static string Profile()
+    static readonly Type[] gameTypes = Array.FindAll(typeof(GameData).Assembly.GetTypes(), t => !t.ContainsGenericParameters && t.TypeInitializer != null);
+
+    static Fresh()
+    {
+        // the runtime's own first run of the static constructors, on a scratch profile
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", NewFolder());
+        foreach (var type in gameTypes) RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+    }
+
+    static string NewFolder()
     {
         var dir = Path.Combine(Path.GetTempPath(), "word-escape-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    /// <summary>A new empty persistentDataPath, Host.Reset() (PlayerPrefs re-read from it) and a new process.</summary>
+    public static string Profile()
+    {
+        var dir = NewFolder();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         Host.Reset();
-        Reg.EventDispatcher = new AppEventDispatcher("Reg");   // a new process: no listeners left by earlier tests
+        NewProcess();
         return dir;
+    }
+
+    /// <summary>
+    /// A new process on the current profile: the game's static state starts again, as its static constructors and
+    /// field initialisers left it (a new event bus, no progress in memory, the launch counted, prefs read anew).
+    /// </summary>
+    public static void NewProcess()
+    {
+        foreach (var type in gameTypes)
+        {
+            var cctor = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);   // reflection would not run it twice
+            var il = cctor.GetILGenerator();
+            il.Emit(OpCodes.Call, type.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            cctor.Invoke(null, null);
+        }
     }
 
     /// <summary>What SplashController.Start does before the data is loaded: a new platform bridge.</summary>
@@ -29,14 +62,15 @@ public static class Fresh
     public static void Launch()
     {
         Host.Reset();
+        NewProcess();
         Platform();
-        GameData.LevelProgressInfo = null;   // a new process holds no progress in memory
         GameData.Init();
     }
 
-    /// <summary>Loads "Splash" and runs frames until "Home" is shown (or the time runs out).</summary>
+    /// <summary>A new process loads "Splash" and runs frames until "Home" is shown (or the time runs out).</summary>
     public static void StartGame(float maxSeconds = 30f)
     {
+        NewProcess();
         Host.Start("Splash");
         for (float t = 0; t < maxSeconds && Host.ActiveScene != "Home"; t += 0.5f)
         {
