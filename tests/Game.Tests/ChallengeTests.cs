@@ -12,11 +12,9 @@ public class ChallengeTests
     static void Home()
     {
         Fresh.Profile();
-        Reg.EventDispatcher = new AppEventDispatcher("Reg");     // a new process: no listeners left by earlier tests' scenes
         PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
         PlayerPrefs.SetInt("max_passed_level", 30);
         PlayerPrefs.SetInt("current_level", 5);
-        UserStrategy.Launch();                                   // this process's launch: the second
         Fresh.StartGame();
         Assert.Equal("Home", Host.ActiveScene);
     }
@@ -138,7 +136,6 @@ public class ChallengeTests
         ChallengeGameData.OnWin(1, 1);
 
         Fresh.Launch();
-        ChallengeGameData.LevelProgressInfo = null;
         ChallengeGameData.Init();
 
         Assert.Equal(2, ChallengeGameData.CurrentLevel);
@@ -153,7 +150,6 @@ public class ChallengeTests
         CacheUtil.Save(new ChallengeLevelProgressInfo(1, 3, new LevelProgressInfo(3, "OLD", "OLDXY", "", "", false)), "cglvlpgr.dat");
 
         Fresh.Launch();                                            // GameData.Init uses up its own clearing flag
-        ChallengeGameData.LevelProgressInfo = null;
         ChallengeGameData.Init();
 
         Assert.Equal("RED", ChallengeGameData.LevelProgressInfo.LevelProgressInfo.Answer);

@@ -31,6 +31,7 @@ public static class Fresh
         var dir = NewFolder();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         Host.Reset();
+        AndroidPhone.Reset();
         NewProcess();
         return dir;
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -9,20 +8,10 @@ using Xunit;
 /// </summary>
 public class GuideTests
 {
-    // a new process on the current profile: counts its launch as the game's static constructor does
-    static void NewProcess(bool first = false)
-    {
-        RuntimeHelpers.RunClassConstructor(typeof(UserStrategy).TypeHandle);
-        if (!first || PlayerPrefs.GetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 0) == 0) UserStrategy.Launch();
-        AndroidPhone.Reset();
-        GameData.LevelProgressInfo = null;
-    }
-
     // the first launch on a fresh profile: Splash, the opening story, Home
     static void FirstLaunchToHome()
     {
         Fresh.Profile();
-        NewProcess(first: true);
         Host.Start("Splash");
         Host.Step(9f);
         for (int i = 0; i < 3 && Host.ActiveScene == "StoryBg"; i++)
@@ -95,7 +84,7 @@ public class GuideTests
 
         // a new run on that profile: Home without the prelude, level 2 without a guide, level 1 stays done
         Host.Reset();
-        NewProcess();
+        Fresh.NewProcess();
         Host.Start("Splash");
         Host.Step(4f);
         Assert.Equal("Home", Host.ActiveScene);
@@ -118,7 +107,6 @@ public class GuideTests
         CPlayerPrefs.SetBool("all_guides_completed_v10", false);   // a player who started with the guides
         CPlayerPrefs.SetString("guide_game_prelude", "{\"GroupKey\":\"game_prelude\",\"StepId\":2}");
         PlayerPrefs.Save();
-        NewProcess();
         Fresh.StartGame();
         Assert.True(Host.Click("playButton"));
         Host.Step(3f);
@@ -145,7 +133,6 @@ public class GuideTests
     public void StepsStartAtTheFirst_AnUnfinishedGuideRestartsInANewRun_AnEndedOneStaysEnded()
     {
         Fresh.Profile();
-        NewProcess(first: true);
         GuideManager.Init();
         Assert.Equal(0, Step("guide_1"));
         Assert.Equal(1, Step("game_prelude"));
@@ -159,7 +146,7 @@ public class GuideTests
         GuideManager.SaveGuideRecord("bomb", record);
 
         Host.Reset();
-        NewProcess();
+        Fresh.NewProcess();
         GuideManager.Init();
         Assert.Equal(0, Step("guide_1"));   // back to its reset step
         Assert.True(Done("bomb"));
@@ -175,7 +162,7 @@ public class GuideTests
         Assert.False(GuideManager.IsAllChallengeGuidesCompleted);
 
         Host.Reset();
-        NewProcess();
+        Fresh.NewProcess();
         GuideManager.Init();
         Assert.True(GuideManager.IsAllGuidesCompleted);
         Assert.True(Done("guide_1"));

@@ -12,8 +12,6 @@ public class LevelTests
     // a player past the opening story, from Home into "Main" on the current level of the profile
     static void Play(bool freshProfile = true)
     {
-        // the scene left by an earlier test or run ends as a scene change ends it: its listeners go
-        foreach (var scene in UnityEngine.Object.FindObjectsOfType<SceneBaseController>()) scene.Dispose();
         if (freshProfile)
         {
             Fresh.Profile();
@@ -24,8 +22,6 @@ public class LevelTests
         {
             Host.Reset();
         }
-        AndroidPhone.Reset();
-        GameData.LevelProgressInfo = null;   // a new process holds no progress in memory
         Fresh.StartGame();
         Assert.True(Host.Click("playButton"));
         Host.Step(3f);

@@ -14,11 +14,8 @@ public class ShopTests
     static void Home(string config = null)
     {
         Fresh.Profile();
-        Reg.EventDispatcher = new AppEventDispatcher("Reg");            // a new process: no listeners left by earlier tests' objects
-        AndroidPhone.Reset();
         if (config != null) AndroidPhone.Answer("getConfigString", config);
         PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
-        UserStrategy.Launch();                                           // this process's launch: the second
         Fresh.StartGame();
         Assert.Equal("Home", Host.ActiveScene);
     }

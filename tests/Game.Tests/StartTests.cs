@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -11,8 +10,6 @@ public class StartTests
     public void FirstLaunchPlaysTheStoryToHomeAndTheNextGoesStraightHome()
     {
         Fresh.Profile();
-        AndroidPhone.Reset();
-        NewProcess(1);
 
         Host.Start("Splash");
         Host.Step(5f);
@@ -29,7 +26,7 @@ public class StartTests
 
         // the second launch on the same profile
         Host.Reset();
-        NewProcess(2);
+        Fresh.NewProcess();
         Host.Start("Splash");
         Host.Step(4f);
         Assert.Equal("Home", Host.ActiveScene);
@@ -39,14 +36,5 @@ public class StartTests
         Assert.Contains("dialog: QuitGameDialog\n", Host.Screen());
         Assert.True(Host.Click("yesButton"));
         Assert.True(Host.QuitRequested);
-    }
-
-    // what a new process reads once in static constructors: the launch count (UserStrategy) and the diamonds (CurrencyManager)
-    static void NewProcess(int launch)
-    {
-        RuntimeHelpers.RunClassConstructor(typeof(UserStrategy).TypeHandle);
-        RuntimeHelpers.RunClassConstructor(typeof(CurrencyManager).TypeHandle);
-        if (PlayerPrefs.GetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 0) < launch) UserStrategy.Launch();
-        typeof(CurrencyManager).GetProperty("DiamondCount").GetSetMethod(true).Invoke(null, new object[] { PlayerPrefs.GetInt("user_diamond_count", 60) });
     }
 }

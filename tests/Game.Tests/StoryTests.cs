@@ -15,20 +15,11 @@ public class StoryTests
         PlayerPrefs.SetInt("max_passed_level", level - 1);
         PlayerPrefs.SetInt("current_level", level);
         PlayerPrefs.Save();
-        NewProcess();
         Fresh.StartGame();
         Assert.True(Host.Click("playButton"));
         Host.Step(3f);
         Host.Click("closeButton");   // the notification guide, if it shows
         Host.Step(0.5f);
-    }
-
-    // a new process: no listeners left by earlier objects, no progress in memory
-    static void NewProcess()
-    {
-        AndroidPhone.Reset();
-        Reg.EventDispatcher = new AppEventDispatcher("Reg");
-        GameData.LevelProgressInfo = null;
     }
 
     static void Answer(string word)
@@ -101,7 +92,6 @@ public class StoryTests
         Application.Quit();
 
         Host.Reset();
-        NewProcess();
         Fresh.StartGame();
         Assert.Equal("Home", Host.ActiveScene);
         Assert.True(GameData.IsEscaped);
