@@ -13,14 +13,12 @@ public class HelperTests
     static void Level(int level, int freeBombs = 5, params (string method, object value)[] phone)
     {
         Fresh.Profile();
-        AndroidPhone.Reset();
         foreach (var a in phone) AndroidPhone.Answer(a.method, a.value);
         PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
         PlayerPrefs.SetInt("max_passed_level", level - 1);
         PlayerPrefs.SetInt("current_level", level);
         PlayerPrefs.SetInt("user_free_bomb_count", freeBombs);
         PlayerPrefs.Save();
-        GameData.LevelProgressInfo = null;
         Fresh.StartGame();
         Assert.True(Host.Click("playButton"));
         Host.Step(3f);
@@ -155,6 +153,10 @@ public class HelperTests
         Assert.False(Open("LuckySpinDialog"));
         Assert.Equal("TR__", Typed());   // the free hint
 
+        Host.Step(8f);
+        Assert.Equal(hidden, button.anchoredPosition.x);
+        for (int i = 0; i < 25 && button.anchoredPosition.x <= hidden; i++) { Tap("TE"); Host.Step(1.5f); }   // TRTE: not a word
+        Assert.True(button.anchoredPosition.x > hidden);
         int before = CurrencyManager.DiamondCount;
         UnityEngine.Random.InitState(1);
         Assert.True(Host.Click("luckySpinButton"));
@@ -163,7 +165,7 @@ public class HelperTests
         Host.Step(5f);
         Assert.True(Host.Click("spinButton"));
         Host.Step(4f);
-        Assert.True(CurrencyManager.DiamondCount > before || Typed() == "TRE_");
+        Assert.True(CurrencyManager.DiamondCount > before);   // a diamond pack
     }
 
     // ---------- free coins by video ----------
