@@ -1,0 +1,122 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 9: the side story (scene "SideStory"), six levels with their dramas, opened from Home's challenge
+/// entrance (side-story button, level 10 passed) or from PromptUnlockDialog; progress kept across runs.
+/// </summary>
+public class SideStoryTests
+{
+    // a returning player on Home with level 11 passed and the side story at that level
+    static void Home(int sideLevel = 1)
+    {
+        Fresh.Profile();
+        PlayerPrefs.SetInt("us_launch_count", 1);
+        PlayerPrefs.SetInt("max_passed_level", 11);
+        if (sideLevel > 1) PlayerPrefs.SetInt("side_story_current_level", sideLevel);
+        PlayerPrefs.Save();
+        NewRun();
+    }
+
+    // a new run on the same profile
+    static void NewRun()
+    {
+        Host.Reset();
+        Fresh.StartGame();
+        Assert.Equal("Home", Host.ActiveScene);
+    }
+
+    static void OpenSideStory()
+    {
+        Assert.True(Host.Click("challengeButton"));
+        Host.Step(1f);
+        Assert.True(Host.Click("challengeButton_1"), Host.Screen());
+        Assert.True(Until(() => Host.ActiveScene == "SideStory"), Host.Screen());
+    }
+
+    static void Answer(string word)
+    {
+        foreach (var letter in word)
+        {
+            Assert.True(Host.Click(letter.ToString()), "no letter " + letter + "\n" + Host.Screen());
+            Host.Step(0.2f);
+        }
+    }
+
+    static bool Until(Func<bool> done, float seconds = 15f)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Step(0.1f);
+        return done();
+    }
+
+    static bool Shows(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
+    static bool DramaPlays() { return Host.Screen().Contains("viewTransform\n    Prisoner\n"); }
+    static bool AtLevel(int level) { return Host.Screen().Contains("missionText \"" + level + "\"") && !DramaPlays(); }
+
+    [Fact]
+    public void OpensAtLevelOneAfterTheEntryDrama()
+    {
+        Home();
+        OpenSideStory();
+
+        Assert.True(Until(DramaPlays), Host.Screen());
+        Assert.DoesNotContain("LetterBox", Host.Screen());
+        Assert.True(Until(() => AtLevel(1)), Host.Screen());
+        Assert.Contains("LetterBox", Host.Screen());
+    }
+
+    [Fact]
+    public void WinPlaysTheEndDramaThenTheNextLevelAndANewRunResumesThere()
+    {
+        Home();
+        OpenSideStory();
+        Assert.True(Until(() => AtLevel(1)), Host.Screen());
+
+        Answer("KEY");
+
+        Assert.True(Until(DramaPlays), Host.Screen());
+        Assert.Contains("missionText \"1\"", Host.Screen());
+        Assert.True(Until(() => AtLevel(2)), Host.Screen());
+        Assert.Equal(2, PlayerPrefs.GetInt("side_story_current_level", 1));
+
+        NewRun();
+        OpenSideStory();
+        Host.Step(0.5f);
+        Assert.True(AtLevel(2), Host.Screen());   // no entry drama at level 2
+    }
+
+    [Fact]
+    public void SixthLevelEndsInTheCorridorAndEndDialogsAndContinueReturnsToTheGame()
+    {
+        Home(6);
+        OpenSideStory();
+        Assert.True(Until(() => AtLevel(6)), Host.Screen());
+
+        Answer("ESCAPE");
+
+        Assert.True(Until(() => Shows("SideStoryCorridorAnimDialog")), Host.Screen());
+        Assert.True(Until(() => Shows("SideStoryEndDialog")), Host.Screen());
+        Assert.False(Shows("SideStoryCorridorAnimDialog"));
+        Assert.True(Host.Click("continueButton"));
+        Assert.True(Until(() => Host.ActiveScene == "Main"), Host.Screen());
+        Assert.False(Shows("SideStoryEndDialog"));
+    }
+
+    [Fact]
+    public void UniformStoryPromptsAtLevelElevenAndOpensTheSideStory()
+    {
+        Fresh.Profile();
+        PlayerPrefs.SetInt("us_launch_count", 1);
+        PlayerPrefs.SetInt("max_passed_level", 10);
+        PlayerPrefs.SetString("launcher_keyword", "change");
+        PlayerPrefs.Save();
+        NewRun();
+        Assert.True(Host.Click("playButton"));
+
+        Assert.True(Until(() => Shows("PromptUnlockDialog")), Host.Screen());
+        Assert.True(Host.Click("yesGoBtn"));
+        Assert.True(Until(() => Host.ActiveScene == "SideStory"), Host.Screen());
+        Assert.True(Until(() => AtLevel(1)), Host.Screen());
+    }
+}
