@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Reflection.Emit;
 using UnityEngine;
@@ -9,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public static class Fresh
 {
-    static readonly Type[] gameTypes = Array.FindAll(typeof(GameData).Assembly.GetTypes(), t => !t.ContainsGenericParameters && t.TypeInitializer != null);
+    static readonly Type[] gameTypes = Array.FindAll(typeof(GameData).Assembly.GetTypes(), t => !t.ContainsGenericParameters);
 
     static Fresh()
     {
@@ -37,13 +38,18 @@ public static class Fresh
     }
 
     /// <summary>
-    /// A new process on the current profile: the game's static state starts again, as its static constructors and
-    /// field initialisers left it (a new event bus, no progress in memory, the launch counted, prefs read anew).
+    /// A new process on the current profile: the game's static state starts again, from defaults through its static
+    /// constructors and field initialisers (a new event bus, no progress in memory, the launch counted, prefs read anew).
     /// </summary>
     public static void NewProcess()
     {
         foreach (var type in gameTypes)
         {
+            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            if (type.TypeInitializer == null) continue;
             var cctor = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);   // reflection would not run it twice
             var il = cctor.GetILGenerator();
             il.Emit(OpCodes.Call, type.TypeInitializer);

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -13,18 +13,24 @@ public class MenuTests
     static void Home()
     {
         Fresh.Profile();
-        AndroidPhone.Reset();
-        NewProcess();
         PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
         PlayerPrefs.Save();
         Fresh.StartGame();
         Assert.Equal("Home", Host.ActiveScene);
     }
 
-    // a new process holds no options in memory
-    static void NewProcess()
+    // a returning player who passed the levels before this one, in it (the notification guide already seen)
+    static void InLevel(int level, bool guideSeen = true)
     {
-        typeof(GameOptions).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Fresh.Profile();
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        PlayerPrefs.SetInt("max_passed_level", 4);
+        PlayerPrefs.SetInt("current_level", level);
+        CPlayerPrefs.SetBool(PrefKeys.PREF_KEY_SHOWN_NOTIFICATIN_GUIDE, guideSeen);
+        PlayerPrefs.Save();
+        Fresh.StartGame();
+        Click("playButton", 3f);
+        Assert.Contains("missionText \"" + level + "\"", Host.Screen());
     }
 
     static bool Open(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
@@ -52,7 +58,6 @@ public class MenuTests
 
         // the next run, on the same profile
         Host.Reset();
-        NewProcess();
         Fresh.StartGame();
         Click("settingsButton");
         var screen = Host.Screen();
@@ -149,5 +154,124 @@ public class MenuTests
         Host.Step(1f);
         Click("yesButton");
         Assert.True(Host.QuitRequested);
+    }
+
+    // ---------- in a level ----------
+
+    [Fact]
+    public void TheNotificationGuideOpensOnceWhileNotificationsAreOff()
+    {
+        InLevel(5, false);
+        Assert.True(Open("NotificationGuideGiftDialog"));
+        Click("okButton");
+        Assert.False(Open("NotificationGuideGiftDialog"));
+
+        Host.Reset();
+        Fresh.StartGame();
+        Click("playButton", 3f);
+        Assert.False(Open("NotificationGuideGiftDialog"));
+    }
+
+    [Fact]
+    public void PauseSwitchesMusicAndSoundContinuesAndGoesHome()
+    {
+        InLevel(6);
+        Click("pauseButton");
+        Assert.True(Open("PauseDialog"));
+        Click("musicBtnSwitch");
+        Click("audioBtnSwitch");
+        Assert.False(CPlayerPrefs.GetBool("options_bg_muisc_on", true));
+        Assert.False(CPlayerPrefs.GetBool("options_button_sound_on", true));
+        Click("continueButton");
+        Assert.False(Open("PauseDialog"));
+
+        Click("pauseButton");
+        Host.PressEscape();
+        Host.Step(1f);
+        Assert.False(Open("PauseDialog"));
+        Assert.DoesNotContain("PauseDialog(Clone)", Host.Screen());
+        Click("pauseButton");
+        Click("homeButton", 3f);
+        Assert.Equal("Home", Host.ActiveScene);
+    }
+
+    [Fact]
+    public void TheLevelListOpensFromTheHudAndFromPauseAndLoadsAnUnlockedLevel()
+    {
+        InLevel(2);
+        Click("pauseButton");
+        Click("levelListButton", 2f);
+        Assert.True(Open("LevelListDialog"));
+        Assert.False(Open("PauseDialog"));
+        Click("closeButton", 2f);
+        Assert.False(Open("LevelListDialog"));
+
+        Click("levelListButton", 2f);
+        Assert.True(Open("LevelListDialog"));
+        Click("MyButton", 5f);   // the newest unlocked level: 5
+        Assert.Equal(5, GameData.CurrentLevel);
+        Assert.Contains("missionText \"5\"", Host.Screen());
+    }
+
+    [Fact]
+    public void HowToPlayTurnsItsPagesAndCloses()
+    {
+        InLevel(6);
+        Click("howToPlayButton");
+        Assert.True(Open("HowToPlayDialog"));
+        Click("leftButton");   // the next page
+        Assert.Equal(1, GameObject.Find("pageTurning").GetComponentsInChildren<Image>().Count(i => i.name == "lightDots"));
+        Assert.DoesNotContain("bombParticle", Host.Screen());   // the bomb page's animation
+        Click("closeButton");
+        Assert.False(Open("HowToPlayDialog"));
+    }
+
+    [Fact]
+    public void LikeThanksAndDislikeSendsTheFeedbackWithTheSavedName()
+    {
+        InLevel(6);
+        Click("feedbackButton");
+        Assert.True(Open("PreferDialog"));
+        Click("likeButton");
+        Assert.Contains("AnalyticsHelper.sendRealTimeEvents(feedback, like, 6)", AndroidPhone.Calls);
+        Assert.Contains("toast: Thank you for your feedback!", Host.Screen());
+        Assert.False(Open("PreferDialog"));
+
+        Click("feedbackButton");
+        Click("dislikeButton");
+        Assert.Contains("AnalyticsHelper.sendRealTimeEvents(feedback, dislike, 6)", AndroidPhone.Calls);
+        Assert.True(Open("FeedbackDialog"));
+        Assert.True(Host.Type("nameInputField", "Ann"));
+        Assert.True(Host.Type("wordInputField", "too hard"));
+        Click("submitButton");
+        Assert.Contains("AnalyticsHelper.sendRealTimeEvents(feedback, feedback_6, Ann: too hard)", AndroidPhone.Calls);
+        Assert.False(Open("FeedbackDialog"));
+
+        Click("feedbackButton");
+        Click("dislikeButton");
+        Assert.Contains("nameInputField <Ann>", Host.Screen());
+    }
+
+    [Fact]
+    public void ANewIdeaFromTheShopNeedsAnEmailThatIsThenSaved()
+    {
+        InLevel(6);
+        Click("shopButton", 2f);
+        Click("feedbackButton");   // the shop's new-idea item
+        Assert.True(Open("NewIdeaDialog"));
+        Assert.True(Host.Type("wordInputField", "more levels"));
+        Click("submitButton");
+        Assert.Contains("UnityPlayerActivity.showToast(Please input a email address.)", AndroidPhone.Calls);
+        Assert.True(Host.Type("nameInputField", "ann"));
+        Click("submitButton");
+        Assert.Contains("UnityPlayerActivity.showToast(Email format is incorrect。)", AndroidPhone.Calls);
+        Assert.True(Open("NewIdeaDialog"));
+
+        Assert.True(Host.Type("nameInputField", "ann@example.com"));
+        Click("submitButton");
+        Assert.Contains("AnalyticsHelper.sendRealTimeEvents(feedback, new_idea_6, ann@example.com: more levels)", AndroidPhone.Calls);
+        Assert.False(Open("NewIdeaDialog"));
+        Click("feedbackButton");
+        Assert.Contains("nameInputField <ann@example.com>", Host.Screen());
     }
 }

@@ -426,7 +426,7 @@ public class UserStrategy
 
     public static void ShowNotificationGuide()
     {
-        if (!CPlayerPrefs.GetBool(PrefKeys.PREF_KEY_SHOWN_NOTIFICATIN_GUIDE, false) && !GameOptions.Instance.IsNotificationOn)
+        if (!CPlayerPrefs.GetBool(PrefKeys.PREF_KEY_SHOWN_NOTIFICATIN_GUIDE, false) && !GameOptions.Instance.IsNotificationOn && !DialogManager.IsDialogShowing())
         {
             CPlayerPrefs.SetBool(PrefKeys.PREF_KEY_SHOWN_NOTIFICATIN_GUIDE, true);
             CPlayerPrefs.Save();
