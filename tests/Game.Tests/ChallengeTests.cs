@@ -67,22 +67,22 @@ public class ChallengeTests
         Assert.Equal("DailyChallenge", Host.ActiveScene);
         Assert.Contains("missionText \"1/3\"", Host.Screen());
 
-        Submit("TAD");                                           // not in the dictionary
+        Submit("MAC");                                           // not in the dictionary
         Host.Step(0.5f);
         Assert.True(Shows("Clue"));
         Assert.Contains("clueText \"Not a legal word!\"", Host.Screen());
         Host.Step(3f);
         Assert.False(Shows("Clue"));
 
-        Submit("EAT");                                           // a word, but not the answer RED
+        Submit("CAT");                                           // a word, but not the answer TEAM
         Host.Step(3f);
-        Assert.Equal(ColorState.YELLOW, Box('E').LetterInfo.state);
-        Assert.Equal(ColorState.GRAY, Box('A').LetterInfo.state);
-        Assert.Equal(ColorState.GRAY, Box('T').LetterInfo.state);
+        Assert.Equal(ColorState.GRAY, Box('C').LetterInfo.state);
+        Assert.Equal(ColorState.YELLOW, Box('A').LetterInfo.state);
+        Assert.Equal(ColorState.YELLOW, Box('T').LetterInfo.state);
         Assert.Contains("(box_yellow)", Host.Screen());
         Assert.False(Shows("ChallengeWinDialog"));
 
-        Win("RED", 4);
+        Win("TEAM", 4);
         Assert.Contains("missionText \"2/3\"", Host.Screen());
         Win("BLUE", 6);
         Assert.Contains("missionText \"3/3\"", Host.Screen());
@@ -152,6 +152,6 @@ public class ChallengeTests
         Fresh.Launch();                                            // GameData.Init uses up its own clearing flag
         ChallengeGameData.Init();
 
-        Assert.Equal("RED", ChallengeGameData.LevelProgressInfo.LevelProgressInfo.Answer);
+        Assert.Equal("TEAM", ChallengeGameData.LevelProgressInfo.LevelProgressInfo.Answer);
     }
 }

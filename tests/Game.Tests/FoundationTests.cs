@@ -32,13 +32,13 @@ public class FoundationTests
         {
             GameData.Win(level);
         }
-        Assert.Equal(12, GameData.CurrentLevel);
-        Assert.False(GameData.TryGotoLevel(13));
+        Assert.Equal(13, GameData.CurrentLevel);
+        Assert.False(GameData.TryGotoLevel(14));
 
-        GameData.Win(12);
+        GameData.Win(13);
 
-        Assert.Equal(12, GameData.MaxPassedLevel);
-        Assert.Equal(12, GameData.CurrentLevel);
+        Assert.Equal(13, GameData.MaxPassedLevel);
+        Assert.Equal(13, GameData.CurrentLevel);
     }
 
     [Fact]

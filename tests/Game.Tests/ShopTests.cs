@@ -181,4 +181,62 @@ public class ShopTests
             Assert.Equal(before, CurrencyManager.DiamondCount);
         }
     }
+
+    // ---------- the level-clear video, the interstitial and the in-house ads ----------
+
+    // a returning player wins story level 12, where the level-clear video button shows; the phone's answers as given
+    static void WinLevelTwelve(params (string method, object value)[] phone)
+    {
+        Fresh.Profile();
+        foreach (var a in phone) AndroidPhone.Answer(a.method, a.value);
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        PlayerPrefs.SetInt("max_passed_level", 11);
+        PlayerPrefs.SetInt("current_level", 12);
+        PlayerPrefs.Save();
+        Fresh.StartGame();
+        Assert.True(Host.Click("playButton"));
+        Host.Step(3f);
+        Host.Click("closeButton");          // the notification guide, if it shows
+        Host.Step(0.5f);
+        UnityEngine.Random.InitState(4);    // the win page's gift is a spin, whose first stop is an escape object
+        foreach (var c in "KITCHEN") { Assert.True(Host.Click(c.ToString())); Host.Step(0.2f); }
+        Host.Step(8f);
+        Assert.True(Open("LevelClearDialog"));
+    }
+
+    [Fact]
+    public void WithNoAdTheLevelClearShowsNoVideoNoInterstitialAndNoInHouseAd()
+    {
+        WinLevelTwelve();
+        Assert.Contains("watchVideoBtn [Button off]", Host.Screen());
+        Host.Click("watchVideoBtn");
+        Host.Step(4f);                      // past the in-house ad's turn
+        Assert.True(Host.Click("nextLevelButton"));
+        Host.Step(4f);
+
+        Assert.False(Open("LevelClearDialog"));
+        Assert.False(Open("InHouseAdDialog"));
+        Assert.DoesNotContain(AndroidPhone.Calls, c => c.Contains(".showAd("));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ALevelClearVideoPaidByThePhoneOpensTheSpinRewardAndItsEscapeObjectTheGiftRemind()
+    {
+        WinLevelTwelve(("isAdLoadedWhenShow", true));
+        int before = CurrencyManager.DiamondCount;
+        Assert.True(Host.Click("watchVideoBtn"));
+        Host.Step(0.5f);
+        Assert.Contains(AndroidPhone.Calls, c => c.EndsWith(".showAd(1)"));
+
+        AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", "1");
+        AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", "1");
+        Host.Step(1f);
+        Assert.True(Open("SpinRewardDialog"));
+        Host.Step(12f);
+        Assert.True(Open("GiftRemindDialog"));
+        Assert.True(PlayerPrefs.GetInt("boost_until_day") > 0);
+        Assert.Equal(before, CurrencyManager.DiamondCount);
+        Assert.Empty(Host.Errors);
+    }
 }

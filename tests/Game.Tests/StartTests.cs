@@ -15,6 +15,7 @@ public class StartTests
         Host.Step(5f);
         Assert.Equal("StoryBg", Host.ActiveScene);
         Host.Step(4f);
+        Assert.Contains("sayingText1 \"You were arrested on suspicion of murder.\"", Host.Screen());   // after the arrest animation's event
         for (int i = 0; i < 3; i++)
         {
             Assert.True(Host.Click("Next"));

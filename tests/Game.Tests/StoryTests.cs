@@ -4,14 +4,16 @@ using Xunit;
 
 /// <summary>
 /// Story levels through the real scenes: the object-unlocking level (5, Synopsis), the progress drama (7, Main)
-/// and the escape (9, Synopsis), reached by giving the profile passed levels through the game's own prefs.
+/// and the escape (9, Synopsis), the lyric (10, after the escape), the prison/opendoor/burrow dramas (11, Main) and the
+/// object upgrade (13, Synopsis), reached by giving the profile passed levels through the game's own prefs.
 /// </summary>
 public class StoryTests
 {
-    static void PlayFrom(int level)
+    static void PlayFrom(int level, bool escaped = false)
     {
         Fresh.Profile();
         PlayerPrefs.SetInt("us_launch_count", 1);
+        if (escaped) PlayerPrefs.SetInt("pref_key_escaped", 1);
         PlayerPrefs.SetInt("max_passed_level", level - 1);
         PlayerPrefs.SetInt("current_level", level);
         PlayerPrefs.Save();
@@ -77,6 +79,72 @@ public class StoryTests
         Host.Step(Host.FrameTime);
 
         Assert.True(Shows("LevelClearDialog"), Host.Screen());
+    }
+
+    [Fact]
+    public void ChainedDramasPlayPrisonOpenDoorAndBurrowEachToItsEndThenLevelClear()
+    {
+        PlayFrom(11);
+        Answer("ANET");   // PLANET, "PL" given by the hint
+
+        foreach (var drama in new[] { "PrisonAnimDialog", "OpenDoorAnimDialog", "BurrowAnimDialog" })
+        {
+            Assert.True(Until(() => Shows(drama)), drama + "\n" + Host.Screen());
+        }
+        Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
+        Assert.False(Shows("BurrowAnimDialog"));
+    }
+
+    [Fact]
+    public void UpgradeLevelWithNoAdShowsLoadingAndNoThanksPlaysTheDramaThenLevelClear()
+    {
+        PlayFrom(13);
+        Assert.Equal("Synopsis", Host.ActiveScene);
+        Answer("DANGER");
+
+        Assert.True(Until(() => Shows("ObjectUpgradeDialog")), Host.Screen());
+        Assert.Contains("  watchAdButton [Button off]\n  loadingImg\n", Host.Screen());
+        Host.Click("watchAdButton");   // a tap on the disabled button does nothing
+        Host.Step(0.5f);
+        Assert.DoesNotContain(AndroidPhone.Calls, c => c.Contains(".showAd("));
+        Assert.True(Host.Click("nothanksButton"));
+
+        Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
+        Assert.Contains("    Shovel\n", Host.Screen());
+    }
+
+    [Fact]
+    public void UpgradeVideoThroughThePhonesAnswersOpensUpgradeSucceededThenLevelClear()
+    {
+        PlayFrom(13);
+        AndroidPhone.Answer("isAdLoaded", true);
+        AndroidPhone.Answer("isAdLoadedWhenShow", true);
+        Answer("DANGER");
+        Assert.True(Until(() => Shows("ObjectUpgradeDialog")), Host.Screen());
+
+        Assert.True(Host.Click("watchAdButton"));
+        Host.Step(0.5f);
+        Assert.Contains(AndroidPhone.Calls, c => c.EndsWith(".showAd(7)"));
+        AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", "7");
+        AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", "7");
+
+        Assert.True(Until(() => Shows("UpgradeSucceedDialog")), Host.Screen());
+        Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
+        Assert.False(Shows("UpgradeSucceedDialog"));
+        Assert.Contains("    Shovel\n", Host.Screen());
+    }
+
+    [Fact]
+    public void TenthLevelAfterTheEscapeShowsTheLyricThenLevelClear()
+    {
+        PlayFrom(10, escaped: true);
+        Assert.Equal("Main", Host.ActiveScene);
+        Answer("ORANGE");
+
+        Assert.True(Until(() => Shows("LyricDialog")), Host.Screen());
+        Assert.False(Shows("LevelClearDialog"));
+        Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
+        Assert.False(Shows("LyricDialog"));
     }
 
     [Fact]

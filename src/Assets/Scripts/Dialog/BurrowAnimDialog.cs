@@ -27,6 +27,6 @@ public class BurrowAnimDialog : DramaDialog {
     private void DoBgTranstion() {
         Sequence sequence = DOTween.Sequence();
         sequence.AppendInterval(0.2f);
-        tweener.Append(scengBg.transform.DOLocalMoveX(8, 0.2f).SetEase(Ease.InQuad));
+        sequence.Append(scengBg.transform.DOLocalMoveX(8, 0.2f).SetEase(Ease.InQuad));
     }
 }
