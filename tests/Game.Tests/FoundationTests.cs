@@ -28,17 +28,18 @@ public class FoundationTests
         Fresh.Profile();
         Fresh.Launch();
         Assert.True(GameData.TryGotoLevel(1));
-        for (int level = 1; level < GameData.GetLevelsCount(); level++)
+        int last = GameData.GetLevelsCount();
+        for (int level = 1; level < last; level++)
         {
             GameData.Win(level);
         }
-        Assert.Equal(13, GameData.CurrentLevel);
-        Assert.False(GameData.TryGotoLevel(14));
+        Assert.Equal(last, GameData.CurrentLevel);
+        Assert.False(GameData.TryGotoLevel(last + 1));
 
-        GameData.Win(13);
+        GameData.Win(last);
 
-        Assert.Equal(13, GameData.MaxPassedLevel);
-        Assert.Equal(13, GameData.CurrentLevel);
+        Assert.Equal(last, GameData.MaxPassedLevel);
+        Assert.Equal(last, GameData.CurrentLevel);
     }
 
     [Fact]

@@ -104,6 +104,26 @@ public class MenuTests
     }
 
     [Fact]
+    public void RateUsOpensOnItsLevelUntilARatingIsSubmitted()
+    {
+        InLevel(22);
+        Host.Step(1.5f);
+        Assert.True(Open("RateUsDialog"));
+        Assert.True(Host.Type("starSlider", "0.2"));
+        Host.Step(0.5f);
+        Click("submitButton");
+        Assert.False(Open("RateUsDialog"));
+
+        PlayerPrefs.Save();   // as Unity saves them when the player quits
+        Host.Reset();
+        Fresh.StartGame();
+        Click("playButton", 3f);
+        Host.Step(1.5f);
+        Assert.Contains("missionText \"22\"", Host.Screen());
+        Assert.False(Open("RateUsDialog"));
+    }
+
+    [Fact]
     public void AnEmptyGiftCodeIsRefusedAndARepliedCodeAddsItsDiamonds()
     {
         Home();
