@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 /// <summary>
 /// Issue 8: the daily challenge (scene "DailyChallenge"), three levels a day with submit and coloured clues,
@@ -37,13 +38,6 @@ public class ChallengeTests
         Assert.True(Host.Click("SubmitButton"), Host.Screen());
     }
 
-    static bool Until(Func<bool> done, float seconds = 15f)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Step(0.1f);
-        return done();
-    }
-
-    static bool Shows(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
 
     static LetterBox Box(char letter) { return OperatingZone.Instance.letterBoxes.Find(b => b.LetterInfo.Letter == letter); }
 

@@ -84,4 +84,24 @@ public static class Fresh
             Host.Step(0.5f);
         }
     }
+
+    /// <summary>Whether that dialog is open on the screen.</summary>
+    public static bool Shows(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
+
+    /// <summary>Taps the letter boxes of these letters, one after another.</summary>
+    public static void Tap(string letters)
+    {
+        foreach (var letter in letters)
+        {
+            Xunit.Assert.True(Host.Click(letter.ToString()), "no letter " + letter + "\n" + Host.Screen());
+            Host.Step(0.2f);
+        }
+    }
+
+    /// <summary>Runs frames until done() holds or the time runs out.</summary>
+    public static bool Until(Func<bool> done, float seconds = 15f)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Step(0.1f);
+        return done();
+    }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 /// <summary>
 /// Issue 6: the level helpers through the real "Main" scene: bomb, hint, shuffle, frozen letters, lucky spin,
@@ -25,7 +26,6 @@ public class HelperTests
         Assert.Equal("Main", Host.ActiveScene);
     }
 
-    static bool Open(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
     static LetterBox[] Boxes() { return GameObject.Find("centerPoint").GetComponentsInChildren<LetterBox>(true); }
     static string Typed() { return string.Concat(GameObject.Find("containerTransform").GetComponentsInChildren<PreviewLetterCell>(true).Select(c => c.LetterInfo == null ? '_' : c.LetterInfo.Letter)); }
     static void SetDiamonds(int n)
@@ -33,7 +33,6 @@ public class HelperTests
         if (CurrencyManager.DiamondCount > n) CurrencyManager.SubDiamond(CurrencyManager.DiamondCount - n);
         else if (CurrencyManager.DiamondCount < n) CurrencyManager.AddDiamond(n - CurrencyManager.DiamondCount);
     }
-    static void Tap(string letters) { foreach (var c in letters) { Assert.True(Host.Click(c.ToString())); Host.Step(0.2f); } }
 
     // ---------- bomb and hint ----------
 
@@ -58,7 +57,7 @@ public class HelperTests
 
         Assert.True(Host.Click("bombButton"));   // nothing useless left, no bomb, no diamonds: the shop
         Host.Step(1f);
-        Assert.True(Open("ShopDialog"));
+        Assert.True(Shows("ShopDialog"));
     }
 
     [Fact]
@@ -73,7 +72,7 @@ public class HelperTests
         Host.Click("E"); Host.Step(0.05f);
         Assert.Equal("TREE", Typed());
         Host.Step(4f);
-        Assert.True(Open("LevelClearDialog"));
+        Assert.True(Shows("LevelClearDialog"));
     }
 
     [Fact]
@@ -87,7 +86,7 @@ public class HelperTests
         Assert.Equal("TR__", Typed());
         Tap("EE");
         Host.Step(4f);
-        Assert.True(Open("LevelClearDialog"));
+        Assert.True(Shows("LevelClearDialog"));
     }
 
     // ---------- shuffle ----------
@@ -145,12 +144,12 @@ public class HelperTests
 
         Assert.True(Host.Click("luckySpinButton"));
         Host.Step(1f);
-        Assert.True(Open("LuckySpinDialog"));
+        Assert.True(Shows("LuckySpinDialog"));
         Assert.True(Host.Click("spinButton"));
         Host.Step(5f);
         Assert.True(Host.Click("spinButton"));   // CLAIM
         Host.Step(3f);
-        Assert.False(Open("LuckySpinDialog"));
+        Assert.False(Shows("LuckySpinDialog"));
         Assert.Equal("TR__", Typed());   // the free hint
 
         Host.Step(8f);
@@ -176,11 +175,11 @@ public class HelperTests
         Level(6);
         Assert.True(Host.Click("freeCoinsButton"));
         Host.Step(1f);
-        Assert.True(Open("FreeCoinsDialog"));
+        Assert.True(Shows("FreeCoinsDialog"));
         Assert.True(Host.Click("affirmButton"));
         Host.Step(0.5f);
         Assert.Contains("toast: Ads Not Ready!", Host.Screen());
-        Assert.False(Open("FreeCoinsClamDialog"));
+        Assert.False(Shows("FreeCoinsClamDialog"));
 
         Host.Step(3f);
         Assert.True(Host.Click("freeCoinsButton"));   // the second time straight to the video
@@ -205,7 +204,7 @@ public class HelperTests
         AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", "4");
         AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", "4");
         Host.Step(1f);
-        Assert.True(Open("FreeCoinsClamDialog"));
+        Assert.True(Shows("FreeCoinsClamDialog"));
         Assert.True(Host.Click("clamButton"));
         Host.Step(4f);
         Assert.Equal(before + 60, CurrencyManager.DiamondCount);

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 /// <summary>
 /// Issue 5: a story level through the real "Main" scene: letters, answer, undo, wrong and illegal words, win,
@@ -30,10 +31,8 @@ public class LevelTests
         Host.Step(0.5f);
     }
 
-    static bool Shows(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
     static string Typed() { return string.Concat(WordPreviewer.Instance.letterCells.Select(c => c.LetterInfo == null ? '_' : c.LetterInfo.Letter)); }
     static string Shown() { return string.Concat(OperatingZone.Instance.letterBoxes.Where(b => b.gameObject.activeSelf).Select(b => b.LetterInfo.Letter)); }
-    static void Tap(string letters) { foreach (var c in letters) { Assert.True(Host.Click(c.ToString())); Host.Step(0.2f); } }
 
     [Fact]
     public void TheAnswerWinsTheLevel_LevelClearPaysItsReward_NextShowsLevelTwo_ANewRunResumesThere()

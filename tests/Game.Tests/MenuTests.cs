@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Fresh;
 
 /// <summary>
 /// Issue 11: the menus and their dialogs (settings, level list, rate us, gift code, quit), through the real scenes.
@@ -33,7 +34,6 @@ public class MenuTests
         Assert.Contains("missionText \"" + level + "\"", Host.Screen());
     }
 
-    static bool Open(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
 
     static void Click(string name, float seconds = 1f)
     {
@@ -46,7 +46,7 @@ public class MenuTests
     {
         Home();
         Click("settingsButton");
-        Assert.True(Open("SettingsDialog"));
+        Assert.True(Shows("SettingsDialog"));
         Click("musicButton");
         Click("soundButton");
         Click("notificationButton");
@@ -72,7 +72,7 @@ public class MenuTests
     {
         Home();
         Click("levelListButton", 2f);
-        Assert.True(Open("LevelListDialog"));
+        Assert.True(Shows("LevelListDialog"));
         Assert.Contains("chapterText \"Chapter 1\"", Host.Screen());
         Click("MyButton", 5f);   // the only unlocked level
         Assert.Equal("Main", Host.ActiveScene);
@@ -85,22 +85,22 @@ public class MenuTests
         Home();
         Click("settingsButton");
         Click("rateUSButton");
-        Assert.True(Open("RateUsDialog"));
+        Assert.True(Shows("RateUsDialog"));
         Assert.DoesNotContain("submitButton", Host.Screen());
         Assert.True(Host.Type("starSlider", "0.2"));
         Host.Step(0.5f);
         Click("submitButton");
         Assert.Contains("UnityPlayerActivity.sendFeedback()", AndroidPhone.Calls);
-        Assert.False(Open("RateUsDialog"));
-        Assert.True(Open("SettingsDialog"));
+        Assert.False(Shows("RateUsDialog"));
+        Assert.True(Shows("SettingsDialog"));
 
         Click("rateUSButton");
         Assert.True(Host.Type("starSlider", "1"));
         Host.Step(1f);
-        Assert.True(Open("RateUsSubmitDialog"));
+        Assert.True(Shows("RateUsSubmitDialog"));
         Click("submitButton");
         Assert.Contains("UnityPlayerActivity.rateUs()", AndroidPhone.Calls);
-        Assert.False(Open("RateUsSubmitDialog"));
+        Assert.False(Shows("RateUsSubmitDialog"));
     }
 
     [Fact]
@@ -108,11 +108,11 @@ public class MenuTests
     {
         InLevel(22);
         Host.Step(1.5f);
-        Assert.True(Open("RateUsDialog"));
+        Assert.True(Shows("RateUsDialog"));
         Assert.True(Host.Type("starSlider", "0.2"));
         Host.Step(0.5f);
         Click("submitButton");
-        Assert.False(Open("RateUsDialog"));
+        Assert.False(Shows("RateUsDialog"));
 
         PlayerPrefs.Save();   // as Unity saves them when the player quits
         Host.Reset();
@@ -120,7 +120,7 @@ public class MenuTests
         Click("playButton", 3f);
         Host.Step(1.5f);
         Assert.Contains("missionText \"22\"", Host.Screen());
-        Assert.False(Open("RateUsDialog"));
+        Assert.False(Shows("RateUsDialog"));
     }
 
     [Fact]
@@ -129,25 +129,25 @@ public class MenuTests
         Home();
         Click("settingsButton");
         Click("giftCodeButton", 2f);
-        Assert.True(Open("GiftCodeDialog"));
+        Assert.True(Shows("GiftCodeDialog"));
 
         Click("checkBtn");
         Assert.Contains("UnityPlayerActivity.showToast(Please enter correct gift code.)", AndroidPhone.Calls);
         Assert.DoesNotContain(AndroidPhone.Calls, c => c.Contains("verifyGiftCode"));
-        Assert.False(Open("LoadingDialog"));
+        Assert.False(Shows("LoadingDialog"));
 
         int before = CurrencyManager.DiamondCount;
         Assert.True(Host.Type("codeInputField", "GIFT50"));
         Click("checkBtn", 2f);
         Assert.Contains("UnityPlayerActivity.verifyGiftCode(GIFT50)", AndroidPhone.Calls);
-        Assert.True(Open("LoadingDialog"));
+        Assert.True(Shows("LoadingDialog"));
         Assert.Equal(before, CurrencyManager.DiamondCount);   // the phone has no server: no reply yet
 
         AndroidPhone.Send("GiftCodeManager", "OnGiftCodeVerificationCallback", "{\"code\":0,\"data\":{\"params\":{\"diamond\":50}},\"msg\":\"\"}");
         Host.Step(5f);
         Assert.Equal(before + 50, CurrencyManager.DiamondCount);
-        Assert.False(Open("LoadingDialog"));
-        Assert.False(Open("GiftCodeDialog"));
+        Assert.False(Shows("LoadingDialog"));
+        Assert.False(Shows("GiftCodeDialog"));
     }
 
     [Fact]
@@ -158,17 +158,17 @@ public class MenuTests
         Click("giftCodeButton", 2f);
         Host.PressEscape();
         Host.Step(2f);
-        Assert.False(Open("GiftCodeDialog"));
-        Assert.True(Open("SettingsDialog"));
+        Assert.False(Shows("GiftCodeDialog"));
+        Assert.True(Shows("SettingsDialog"));
         Host.PressEscape();
         Host.Step(1f);
-        Assert.False(Open("SettingsDialog"));
+        Assert.False(Shows("SettingsDialog"));
 
         Host.PressEscape();
         Host.Step(1f);
-        Assert.True(Open("QuitGameDialog"));
+        Assert.True(Shows("QuitGameDialog"));
         Click("playOnButton");
-        Assert.False(Open("QuitGameDialog"));
+        Assert.False(Shows("QuitGameDialog"));
         Assert.False(Host.QuitRequested);
         Host.PressEscape();
         Host.Step(1f);
@@ -182,14 +182,14 @@ public class MenuTests
     public void TheNotificationGuideOpensOnceWhileNotificationsAreOff()
     {
         InLevel(5, false);
-        Assert.True(Open("NotificationGuideGiftDialog"));
+        Assert.True(Shows("NotificationGuideGiftDialog"));
         Click("okButton");
-        Assert.False(Open("NotificationGuideGiftDialog"));
+        Assert.False(Shows("NotificationGuideGiftDialog"));
 
         Host.Reset();
         Fresh.StartGame();
         Click("playButton", 3f);
-        Assert.False(Open("NotificationGuideGiftDialog"));
+        Assert.False(Shows("NotificationGuideGiftDialog"));
     }
 
     [Fact]
@@ -197,18 +197,18 @@ public class MenuTests
     {
         InLevel(6);
         Click("pauseButton");
-        Assert.True(Open("PauseDialog"));
+        Assert.True(Shows("PauseDialog"));
         Click("musicBtnSwitch");
         Click("audioBtnSwitch");
         Assert.False(CPlayerPrefs.GetBool("options_bg_muisc_on", true));
         Assert.False(CPlayerPrefs.GetBool("options_button_sound_on", true));
         Click("continueButton");
-        Assert.False(Open("PauseDialog"));
+        Assert.False(Shows("PauseDialog"));
 
         Click("pauseButton");
         Host.PressEscape();
         Host.Step(1f);
-        Assert.False(Open("PauseDialog"));
+        Assert.False(Shows("PauseDialog"));
         Assert.DoesNotContain("PauseDialog(Clone)", Host.Screen());
         Click("pauseButton");
         Click("homeButton", 3f);
@@ -221,13 +221,13 @@ public class MenuTests
         InLevel(2);
         Click("pauseButton");
         Click("levelListButton", 2f);
-        Assert.True(Open("LevelListDialog"));
-        Assert.False(Open("PauseDialog"));
+        Assert.True(Shows("LevelListDialog"));
+        Assert.False(Shows("PauseDialog"));
         Click("closeButton", 2f);
-        Assert.False(Open("LevelListDialog"));
+        Assert.False(Shows("LevelListDialog"));
 
         Click("levelListButton", 2f);
-        Assert.True(Open("LevelListDialog"));
+        Assert.True(Shows("LevelListDialog"));
         Click("MyButton", 5f);   // the newest unlocked level: 5
         Assert.Equal(5, GameData.CurrentLevel);
         Assert.Contains("missionText \"5\"", Host.Screen());
@@ -238,12 +238,12 @@ public class MenuTests
     {
         InLevel(6);
         Click("howToPlayButton");
-        Assert.True(Open("HowToPlayDialog"));
+        Assert.True(Shows("HowToPlayDialog"));
         Click("leftButton");   // the next page
         Assert.Equal(1, GameObject.Find("pageTurning").GetComponentsInChildren<Image>().Count(i => i.name == "lightDots"));
         Assert.DoesNotContain("bombParticle", Host.Screen());   // the bomb page's animation
         Click("closeButton");
-        Assert.False(Open("HowToPlayDialog"));
+        Assert.False(Shows("HowToPlayDialog"));
     }
 
     [Fact]
@@ -251,21 +251,21 @@ public class MenuTests
     {
         InLevel(6);
         Click("feedbackButton");
-        Assert.True(Open("PreferDialog"));
+        Assert.True(Shows("PreferDialog"));
         Click("likeButton");
         Assert.Contains("AnalyticsHelper.sendRealTimeEvents(feedback, like, 6)", AndroidPhone.Calls);
         Assert.Contains("toast: Thank you for your feedback!", Host.Screen());
-        Assert.False(Open("PreferDialog"));
+        Assert.False(Shows("PreferDialog"));
 
         Click("feedbackButton");
         Click("dislikeButton");
         Assert.Contains("AnalyticsHelper.sendRealTimeEvents(feedback, dislike, 6)", AndroidPhone.Calls);
-        Assert.True(Open("FeedbackDialog"));
+        Assert.True(Shows("FeedbackDialog"));
         Assert.True(Host.Type("nameInputField", "Ann"));
         Assert.True(Host.Type("wordInputField", "too hard"));
         Click("submitButton");
         Assert.Contains("AnalyticsHelper.sendRealTimeEvents(feedback, feedback_6, Ann: too hard)", AndroidPhone.Calls);
-        Assert.False(Open("FeedbackDialog"));
+        Assert.False(Shows("FeedbackDialog"));
 
         Click("feedbackButton");
         Click("dislikeButton");
@@ -278,19 +278,19 @@ public class MenuTests
         InLevel(6);
         Click("shopButton", 2f);
         Click("feedbackButton");   // the shop's new-idea item
-        Assert.True(Open("NewIdeaDialog"));
+        Assert.True(Shows("NewIdeaDialog"));
         Assert.True(Host.Type("wordInputField", "more levels"));
         Click("submitButton");
         Assert.Contains("UnityPlayerActivity.showToast(Please input a email address.)", AndroidPhone.Calls);
         Assert.True(Host.Type("nameInputField", "ann"));
         Click("submitButton");
         Assert.Contains("UnityPlayerActivity.showToast(Email format is incorrect。)", AndroidPhone.Calls);
-        Assert.True(Open("NewIdeaDialog"));
+        Assert.True(Shows("NewIdeaDialog"));
 
         Assert.True(Host.Type("nameInputField", "ann@example.com"));
         Click("submitButton");
         Assert.Contains("AnalyticsHelper.sendRealTimeEvents(feedback, new_idea_6, ann@example.com: more levels)", AndroidPhone.Calls);
-        Assert.False(Open("NewIdeaDialog"));
+        Assert.False(Shows("NewIdeaDialog"));
         Click("feedbackButton");
         Assert.Contains("nameInputField <ann@example.com>", Host.Screen());
     }

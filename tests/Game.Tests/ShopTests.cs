@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 /// <summary>
 /// Issue 12: the shop (packs bought through the phone, the free video item), the daily sign-in and the spin reward.
@@ -20,13 +21,12 @@ public class ShopTests
         Assert.Equal("Home", Host.ActiveScene);
     }
 
-    static bool Open(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
 
     static void OpenShop()
     {
         Assert.True(Host.Click("shopButton"));
         Host.Step(1f);
-        Assert.True(Open("ShopDialog"));
+        Assert.True(Shows("ShopDialog"));
     }
 
     static string LastBought()
@@ -51,8 +51,8 @@ public class ShopTests
 
         var pack = SkuManager.GetAllSkuInfos().Single(s => s.Sku == LastBought());
         Assert.Equal(before + pack.Diamonds, CurrencyManager.DiamondCount);
-        Assert.False(Open("LoadingDialog"));
-        Assert.False(Open("PaymentFailedDialog"));
+        Assert.False(Shows("LoadingDialog"));
+        Assert.False(Shows("PaymentFailedDialog"));
 
         AndroidPhone.Send("PaymentController", "PaymentSuccess", pack.Sku);   // the same answer again
         Host.Step(5f);
@@ -68,15 +68,15 @@ public class ShopTests
 
         Assert.True(Host.Click("buyButton"));
         Host.Step(Host.FrameTime);
-        Assert.True(Open("LoadingDialog"));
+        Assert.True(Shows("LoadingDialog"));
         Host.Step(1.5f);
-        Assert.False(Open("LoadingDialog"));
-        Assert.True(Open("PaymentFailedDialog"));
+        Assert.False(Shows("LoadingDialog"));
+        Assert.True(Shows("PaymentFailedDialog"));
 
         Assert.True(Host.Click("retryButton"));
         Host.Step(1.5f);
         Assert.Equal(2, AndroidPhone.Calls.Count(c => c.Contains(".buyCoins(")));
-        Assert.True(Open("PaymentFailedDialog"));
+        Assert.True(Shows("PaymentFailedDialog"));
         Assert.Equal(before, CurrencyManager.DiamondCount);
 
         // the remove-ads purchase, and a reply with no purchase pending, do not throw
@@ -85,7 +85,7 @@ public class ShopTests
         Assert.True(Host.Click("RemoveAdButton"));
         Host.Step(1.5f);
         Assert.Equal("no_ads", LastBought());
-        Assert.True(Open("PaymentFailedDialog"));
+        Assert.True(Shows("PaymentFailedDialog"));
         AndroidPhone.Send("PaymentController", "PaymentFailure", "coin_1");
         Host.Step(1f);
         Assert.Equal(before, CurrencyManager.DiamondCount);
@@ -113,10 +113,10 @@ public class ShopTests
 
     static void ClaimSignIn()
     {
-        Assert.True(Open("LandingRewardDialog"));
+        Assert.True(Shows("LandingRewardDialog"));
         Assert.True(Host.Click("receiveButton"));
         Host.Step(5f);
-        Assert.False(Open("LandingRewardDialog"));
+        Assert.False(Shows("LandingRewardDialog"));
     }
 
     static void NextDay()
@@ -157,7 +157,7 @@ public class ShopTests
         AndroidPhone.Answer("getConfigString", SignInConfig);
         Fresh.StartGame();
         Host.Step(1f);
-        Assert.False(Open("LandingRewardDialog"));
+        Assert.False(Shows("LandingRewardDialog"));
     }
 
     // ---------- spin reward ----------
@@ -176,7 +176,7 @@ public class ShopTests
             Assert.Equal(before + int.Parse(text.GetComponent<UnityEngine.UI.Text>().text.TrimStart('+')), CurrencyManager.DiamondCount);
         else
         {
-            Assert.True(Open("GiftRemindDialog"));                       // an escape object boosts some days
+            Assert.True(Shows("GiftRemindDialog"));                       // an escape object boosts some days
             Assert.True(PlayerPrefs.GetInt("boost_until_day") > 0);
             Assert.Equal(before, CurrencyManager.DiamondCount);
         }
@@ -201,7 +201,7 @@ public class ShopTests
         UnityEngine.Random.InitState(4);    // the win page's gift is a spin, whose first stop is an escape object
         foreach (var c in "KITCHEN") { Assert.True(Host.Click(c.ToString())); Host.Step(0.2f); }
         Host.Step(8f);
-        Assert.True(Open("LevelClearDialog"));
+        Assert.True(Shows("LevelClearDialog"));
     }
 
     [Fact]
@@ -214,8 +214,8 @@ public class ShopTests
         Assert.True(Host.Click("nextLevelButton"));
         Host.Step(4f);
 
-        Assert.False(Open("LevelClearDialog"));
-        Assert.False(Open("InHouseAdDialog"));
+        Assert.False(Shows("LevelClearDialog"));
+        Assert.False(Shows("InHouseAdDialog"));
         Assert.DoesNotContain(AndroidPhone.Calls, c => c.Contains(".showAd("));
         Assert.Empty(Host.Errors);
     }
@@ -232,9 +232,9 @@ public class ShopTests
         AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", "1");
         AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", "1");
         Host.Step(1f);
-        Assert.True(Open("SpinRewardDialog"));
+        Assert.True(Shows("SpinRewardDialog"));
         Host.Step(12f);
-        Assert.True(Open("GiftRemindDialog"));
+        Assert.True(Shows("GiftRemindDialog"));
         Assert.True(PlayerPrefs.GetInt("boost_until_day") > 0);
         Assert.Equal(before, CurrencyManager.DiamondCount);
         Assert.Empty(Host.Errors);

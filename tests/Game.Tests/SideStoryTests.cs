@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 /// <summary>
 /// Issue 9: the side story (scene "SideStory"), six levels with their dramas, opened from Home's challenge
@@ -35,22 +36,6 @@ public class SideStoryTests
         Assert.True(Until(() => Host.ActiveScene == "SideStory"), Host.Screen());
     }
 
-    static void Answer(string word)
-    {
-        foreach (var letter in word)
-        {
-            Assert.True(Host.Click(letter.ToString()), "no letter " + letter + "\n" + Host.Screen());
-            Host.Step(0.2f);
-        }
-    }
-
-    static bool Until(Func<bool> done, float seconds = 15f)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Step(0.1f);
-        return done();
-    }
-
-    static bool Shows(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
     static bool DramaPlays() { return Host.Screen().Contains("viewTransform\n    Prisoner\n"); }
     static bool AtLevel(int level) { return Host.Screen().Contains("missionText \"" + level + "\"") && !DramaPlays(); }
 
@@ -73,7 +58,7 @@ public class SideStoryTests
         OpenSideStory();
         Assert.True(Until(() => AtLevel(1)), Host.Screen());
 
-        Answer("KEY");
+        Tap("KEY");
 
         Assert.True(Until(DramaPlays), Host.Screen());
         Assert.Contains("missionText \"1\"", Host.Screen());
@@ -93,7 +78,7 @@ public class SideStoryTests
         OpenSideStory();
         Assert.True(Until(() => AtLevel(6)), Host.Screen());
 
-        Answer("ESCAPE");
+        Tap("ESCAPE");
 
         Assert.True(Until(() => Shows("SideStoryCorridorAnimDialog")), Host.Screen());
         Assert.True(Until(() => Shows("SideStoryEndDialog")), Host.Screen());

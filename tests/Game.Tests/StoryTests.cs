@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 /// <summary>
 /// Story levels through the real scenes: the object-unlocking level (5, Synopsis), the progress drama (7, Main)
@@ -24,22 +25,6 @@ public class StoryTests
         Host.Step(0.5f);
     }
 
-    static void Answer(string word)
-    {
-        foreach (var letter in word)
-        {
-            Assert.True(Host.Click(letter.ToString()), "no letter " + letter + "\n" + Host.Screen());
-            Host.Step(0.2f);
-        }
-    }
-
-    static bool Until(Func<bool> done, float seconds = 15f)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Step(0.1f);
-        return done();
-    }
-
-    static bool Shows(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
 
     [Fact]
     public void ObjectLevelPlaysInSynopsisAndShowsTheObject()
@@ -48,7 +33,7 @@ public class StoryTests
         Assert.Equal("Synopsis", Host.ActiveScene);
         Assert.DoesNotContain("    Rope\n", Host.Screen());
 
-        Answer("FISH");
+        Tap("FISH");
 
         Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
         Assert.True(Host.Screen().Contains("    Rope\n"), Host.Screen());
@@ -60,7 +45,7 @@ public class StoryTests
         PlayFrom(7);
         Assert.Equal("Main", Host.ActiveScene);
 
-        Answer("HOUSE");
+        Tap("HOUSE");
 
         Assert.True(Until(() => Shows("OutDoorAnimDialog")), Host.Screen());
         Assert.False(Shows("LevelClearDialog"), Host.Screen());
@@ -72,7 +57,7 @@ public class StoryTests
     public void SkippingTheDramaShowsLevelClearAtOnce()
     {
         PlayFrom(7);
-        Answer("HOUSE");
+        Tap("HOUSE");
         Assert.True(Until(() => Shows("OutDoorAnimDialog")), Host.Screen());
 
         Assert.True(Host.Click("quickButton"));
@@ -85,7 +70,7 @@ public class StoryTests
     public void ChainedDramasPlayPrisonOpenDoorAndBurrowEachToItsEndThenLevelClear()
     {
         PlayFrom(11);
-        Answer("ANET");   // PLANET, "PL" given by the hint
+        Tap("ANET");   // PLANET, "PL" given by the hint
 
         foreach (var drama in new[] { "PrisonAnimDialog", "OpenDoorAnimDialog", "BurrowAnimDialog" })
         {
@@ -100,7 +85,7 @@ public class StoryTests
     {
         PlayFrom(13);
         Assert.Equal("Synopsis", Host.ActiveScene);
-        Answer("DANGER");
+        Tap("DANGER");
 
         Assert.True(Until(() => Shows("ObjectUpgradeDialog")), Host.Screen());
         Assert.Contains("  watchAdButton [Button off]\n  loadingImg\n", Host.Screen());
@@ -119,7 +104,7 @@ public class StoryTests
         PlayFrom(13);
         AndroidPhone.Answer("isAdLoaded", true);
         AndroidPhone.Answer("isAdLoadedWhenShow", true);
-        Answer("DANGER");
+        Tap("DANGER");
         Assert.True(Until(() => Shows("ObjectUpgradeDialog")), Host.Screen());
 
         Assert.True(Host.Click("watchAdButton"));
@@ -139,7 +124,7 @@ public class StoryTests
     {
         PlayFrom(10, escaped: true);
         Assert.Equal("Main", Host.ActiveScene);
-        Answer("ORANGE");
+        Tap("ORANGE");
 
         Assert.True(Until(() => Shows("LyricDialog")), Host.Screen());
         Assert.False(Shows("LevelClearDialog"));
@@ -153,7 +138,7 @@ public class StoryTests
         PlayFrom(9);
         Assert.Equal("Synopsis", Host.ActiveScene);
 
-        Answer("GARDEN");
+        Tap("GARDEN");
 
         Assert.True(Until(() => Shows("EscapeSuccessDialog")), Host.Screen());
         Assert.True(GameData.IsEscaped);
