@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 /// <summary>
 /// Issue 10: the tutorial guides through the real scenes (Home prelude, level 1, bomb), then the step rules.
@@ -22,7 +23,6 @@ public class GuideTests
         Assert.Equal("Home", Host.ActiveScene);
     }
 
-    static bool Open(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
     static int Step(string key) { return GuideManager.GetGuideRecord(key).StepId; }
     static bool Done(string key) { return Step(key) >= GuideManager.GetGroup(key).EndStepId; }
     // the letter the guide lifts above its mask (a Canvas on the "UIGuide" layer)
@@ -60,7 +60,7 @@ public class GuideTests
         Assert.Equal("Main", Host.ActiveScene);
         Host.Click("closeButton");   // the notification guide
         Host.Step(1f);
-        Assert.True(Open("GuideTutorialDialog"));
+        Assert.True(Shows("GuideTutorialDialog"));
         Assert.Contains("tipText \"Tap the answer.\"", Host.Screen());
         Assert.Equal("C", Lit());
         Assert.Equal(1, Step("guide_1"));
@@ -79,8 +79,8 @@ public class GuideTests
         Assert.True(Host.Click("T"));
         Host.Step(3f);
         Assert.True(Done("guide_1"));
-        Assert.False(Open("GuideTutorialDialog"));
-        Assert.True(Open("LevelClearDialog"));
+        Assert.False(Shows("GuideTutorialDialog"));
+        Assert.True(Shows("LevelClearDialog"));
 
         // a new run on that profile: Home without the prelude, level 2 without a guide, level 1 stays done
         Host.Reset();
@@ -91,10 +91,11 @@ public class GuideTests
         Assert.True(Done("guide_1"));
         Assert.True(Done("game_prelude"));
         Assert.DoesNotContain("continueButton", Host.Screen());
+        Assert.DoesNotContain("dialogText", Host.Screen());   // the prelude's text stays inside its hidden bubble
         Assert.True(Host.Click("playButton"));
         Host.Step(3f);
         Assert.Contains("missionText \"2\"", Host.Screen());
-        Assert.False(Open("GuideTutorialDialog"));
+        Assert.False(Shows("GuideTutorialDialog"));
     }
 
     [Fact]
@@ -114,7 +115,7 @@ public class GuideTests
         Host.Click("closeButton");   // the notification guide
         Host.Step(1f);
 
-        Assert.True(Open("GuideTutorialDialog"));
+        Assert.True(Shows("GuideTutorialDialog"));
         Assert.Contains("tipText \"Bomb can help you to remove the unuseful letters.\"", Host.Screen());
         Assert.Contains("bombButton [Button] {UIGuide}", Host.Screen());
         Assert.Equal(1, Step("bomb"));
@@ -122,9 +123,88 @@ public class GuideTests
         Assert.True(Host.Click("bombButton"));
         Host.Step(1f);
         Assert.True(Done("bomb"));
-        Assert.False(Open("GuideTutorialDialog"));
+        Assert.False(Shows("GuideTutorialDialog"));
         Assert.DoesNotContain("{UIGuide}", Host.Screen());
         Assert.Contains(GameObject.Find("centerPoint").GetComponentsInChildren<LetterBox>(true), b => b.LetterInfo.state == ColorState.GRAY);
+    }
+
+    [Fact]
+    public void FirstChallengeVisit_TheGuidesTalkThenLeadThroughCatAndGem_ThenTheAnswerWins()
+    {
+        Fresh.Profile();
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        PlayerPrefs.SetInt("max_passed_level", 30);
+        PlayerPrefs.SetInt("current_level", 5);
+        CPlayerPrefs.SetBool("all_guides_completed_v10", true);
+        CPlayerPrefs.SetBool("all_challenge_guides_completed", false);   // the challenge never visited
+        PlayerPrefs.Save();
+        Fresh.StartGame();
+        Assert.True(Host.Click("challengeButton"), Host.Screen());
+        Host.Step(1f);
+        Assert.True(Host.Click("challengeButton_3"));
+        Host.Step(4f);
+        Assert.Equal("DailyChallenge", Host.ActiveScene);
+        Assert.Contains("messageText \"Welcome to daily challenge mode.\"", Host.Screen());
+        Talk(2);
+
+        foreach (var word in new[] { "CAT", "GEM" })
+        {
+            foreach (var letter in word)
+            {
+                Assert.Equal(letter.ToString(), Lit());
+                Assert.True(Host.Click(letter.ToString()));
+                Host.Step(0.5f);
+            }
+            Host.Step(0.5f);
+            Assert.Contains("SubmitButton [Button] {UIGuide}", Host.Screen());
+            Assert.True(Host.Click("SubmitButton"));
+            Host.Step(3f);
+            Assert.True(Shows("CaptainSayingDialog"));
+            Talk(2);
+        }
+        Assert.True(Done("challenge_letters_number"));
+        Assert.True(Done("challenge_letter_guide1"));
+        Assert.True(GuideManager.IsAllChallengeGuidesCompleted);
+        Assert.False(Shows("GuideTutorialDialog"));
+
+        foreach (var letter in "TEAM")
+        {
+            Assert.True(Host.Click(letter.ToString()));
+            Host.Step(0.3f);
+        }
+        Assert.True(Host.Click("SubmitButton"));
+        Host.Step(5f);
+        Assert.True(Shows("ChallengeWinDialog"));
+    }
+    // the captain's lines, each shown then tapped on
+    static void Talk(int lines)
+    {
+        for (int i = 0; i < lines; i++)
+        {
+            Assert.True(Host.Click("myButton"));
+            Host.Step(4f);
+        }
+    }
+
+    [Fact]
+    public void Level12_IdleTenSeconds_TheHandPointsAtTheFreeHintButton()
+    {
+        Fresh.Profile();
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        PlayerPrefs.SetInt("max_passed_level", 11);
+        PlayerPrefs.SetInt("current_level", 12);
+        PlayerPrefs.Save();
+        Fresh.StartGame();
+        Assert.True(Host.Click("playButton"));
+        Host.Step(3f);
+        Host.Click("closeButton");   // the notification guide
+        Host.Step(1f);
+        GameObject.Find("freeCoinsButton").transform.position = new Vector3(5f, 7f, 0f);
+        GameObject.Find("bombButton").transform.position = new Vector3(-5f, 2f, 0f);
+        Assert.Null(GameObject.Find("hand"));
+
+        Host.Step(11f);
+        Assert.Equal(new Vector3(6f, 6f, 0f), GameObject.Find("hand").transform.position);   // fewer than 120 coins
     }
 
     // ---------- the step rules ----------
