@@ -3,11 +3,8 @@ public enum ColorState
 	None,
 	GRAY,
 	YELLOW,
-	GREEN,
 	BLUE,
 	HINT,
 	FFOZEN,
-	FFOZENDOUBLE,
-	BOMB_FROZEN,
-	BOMB_FROZEN_2
+	FFOZENDOUBLE
 }
