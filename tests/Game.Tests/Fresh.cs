@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Reflection.Emit;
@@ -85,6 +86,27 @@ public static class Fresh
         }
     }
 
+    /// <summary>
+    /// A fresh profile of a returning player (not the first launch) who passed the levels before this one and is on it;
+    /// the phone's answers as given.
+    /// </summary>
+    public static void Returning(int level, params (string method, object value)[] phone)
+    {
+        Profile();
+        foreach (var a in phone) AndroidPhone.Answer(a.method, a.value);
+        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        PlayerPrefs.SetInt("max_passed_level", level - 1);
+        PlayerPrefs.SetInt("current_level", level);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>From Home into the current level by the play button.</summary>
+    public static void Play()
+    {
+        Xunit.Assert.True(Host.Click("playButton"));
+        Host.Step(3f);
+    }
+
     /// <summary>Whether that dialog is open on the screen.</summary>
     public static bool Shows(string dialog) { return Host.Screen().Contains("dialog: " + dialog + "\n"); }
 
@@ -96,6 +118,12 @@ public static class Fresh
             Xunit.Assert.True(Host.Click(letter.ToString()), "no letter " + letter + "\n" + Host.Screen());
             Host.Step(0.2f);
         }
+    }
+
+    /// <summary>The letters typed into the answer row, '_' where a cell is empty.</summary>
+    public static string Typed()
+    {
+        return string.Concat(GameObject.Find("containerTransform").GetComponentsInChildren<PreviewLetterCell>(true).Select(c => c.LetterInfo == null ? '_' : c.LetterInfo.Letter));
     }
 
     /// <summary>Runs frames until done() holds or the time runs out.</summary>

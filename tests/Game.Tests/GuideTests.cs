@@ -32,7 +32,6 @@ public class GuideTests
             .Where(b => b.GetComponent<Canvas>() != null && b.GetComponent<Canvas>().sortingLayerName == "UIGuide")
             .Select(b => b.LetterInfo.Letter));
     }
-    static string Typed() { return string.Concat(GameObject.Find("containerTransform").GetComponentsInChildren<PreviewLetterCell>(true).Select(c => c.LetterInfo == null ? '_' : c.LetterInfo.Letter)); }
 
     // ---------- the jobs ----------
 
@@ -55,8 +54,7 @@ public class GuideTests
         Assert.Contains("dialogText \"Finding the answer word will lead me out.\"", Host.Screen());
         Assert.DoesNotContain("continueButton", Host.Screen());
 
-        Assert.True(Host.Click("playButton"));
-        Host.Step(3f);
+        Play();
         Assert.Equal("Main", Host.ActiveScene);
         Host.Click("closeButton");   // the notification guide
         Host.Step(1f);
@@ -92,8 +90,7 @@ public class GuideTests
         Assert.True(Done("game_prelude"));
         Assert.DoesNotContain("continueButton", Host.Screen());
         Assert.DoesNotContain("dialogText", Host.Screen());   // the prelude's text stays inside its hidden bubble
-        Assert.True(Host.Click("playButton"));
-        Host.Step(3f);
+        Play();
         Assert.Contains("missionText \"2\"", Host.Screen());
         Assert.False(Shows("GuideTutorialDialog"));
     }
@@ -101,16 +98,12 @@ public class GuideTests
     [Fact]
     public void Level4_TheBombGuideLiftsTheBombButton_UsingTheBombEndsIt()
     {
-        Fresh.Profile();
-        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
-        PlayerPrefs.SetInt("max_passed_level", 3);
-        PlayerPrefs.SetInt("current_level", 4);
+        Returning(4);
         CPlayerPrefs.SetBool("all_guides_completed_v10", false);   // a player who started with the guides
         CPlayerPrefs.SetString("guide_game_prelude", "{\"GroupKey\":\"game_prelude\",\"StepId\":2}");
         PlayerPrefs.Save();
         Fresh.StartGame();
-        Assert.True(Host.Click("playButton"));
-        Host.Step(3f);
+        Play();
         Assert.Equal("Main", Host.ActiveScene);
         Host.Click("closeButton");   // the notification guide
         Host.Step(1f);
@@ -189,14 +182,9 @@ public class GuideTests
     [Fact]
     public void Level12_IdleTenSeconds_TheHandPointsAtTheFreeHintButton()
     {
-        Fresh.Profile();
-        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
-        PlayerPrefs.SetInt("max_passed_level", 11);
-        PlayerPrefs.SetInt("current_level", 12);
-        PlayerPrefs.Save();
+        Returning(12);
         Fresh.StartGame();
-        Assert.True(Host.Click("playButton"));
-        Host.Step(3f);
+        Play();
         Host.Click("closeButton");   // the notification guide
         Host.Step(1f);
         GameObject.Find("freeCoinsButton").transform.position = new Vector3(5f, 7f, 0f);

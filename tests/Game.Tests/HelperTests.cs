@@ -13,21 +13,15 @@ public class HelperTests
     // a returning player on the given story level in "Main"; prefs and phone answers as given
     static void Level(int level, int freeBombs = 5, params (string method, object value)[] phone)
     {
-        Fresh.Profile();
-        foreach (var a in phone) AndroidPhone.Answer(a.method, a.value);
-        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
-        PlayerPrefs.SetInt("max_passed_level", level - 1);
-        PlayerPrefs.SetInt("current_level", level);
+        Returning(level, phone);
         PlayerPrefs.SetInt("user_free_bomb_count", freeBombs);
         PlayerPrefs.Save();
         Fresh.StartGame();
-        Assert.True(Host.Click("playButton"));
-        Host.Step(3f);
+        Play();
         Assert.Equal("Main", Host.ActiveScene);
     }
 
     static LetterBox[] Boxes() { return GameObject.Find("centerPoint").GetComponentsInChildren<LetterBox>(true); }
-    static string Typed() { return string.Concat(GameObject.Find("containerTransform").GetComponentsInChildren<PreviewLetterCell>(true).Select(c => c.LetterInfo == null ? '_' : c.LetterInfo.Letter)); }
     static void SetDiamonds(int n)
     {
         if (CurrencyManager.DiamondCount > n) CurrencyManager.SubDiamond(CurrencyManager.DiamondCount - n);

@@ -24,8 +24,7 @@ public class LevelTests
             Host.Reset();
         }
         Fresh.StartGame();
-        Assert.True(Host.Click("playButton"));
-        Host.Step(3f);
+        Fresh.Play();
         Assert.Equal("Main", Host.ActiveScene);
         Host.Click("closeButton");   // the notification guide, if it shows
         Host.Step(0.5f);

@@ -187,15 +187,9 @@ public class ShopTests
     // a returning player wins story level 12, where the level-clear video button shows; the phone's answers as given
     static void WinLevelTwelve(params (string method, object value)[] phone)
     {
-        Fresh.Profile();
-        foreach (var a in phone) AndroidPhone.Answer(a.method, a.value);
-        PlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
-        PlayerPrefs.SetInt("max_passed_level", 11);
-        PlayerPrefs.SetInt("current_level", 12);
-        PlayerPrefs.Save();
+        Returning(12, phone);
         Fresh.StartGame();
-        Assert.True(Host.Click("playButton"));
-        Host.Step(3f);
+        Play();
         Host.Click("closeButton");          // the notification guide, if it shows
         Host.Step(0.5f);
         UnityEngine.Random.InitState(4);    // the win page's gift is a spin, whose first stop is an escape object

@@ -12,15 +12,11 @@ public class StoryTests
 {
     static void PlayFrom(int level, bool escaped = false)
     {
-        Fresh.Profile();
-        PlayerPrefs.SetInt("us_launch_count", 1);
+        Returning(level);
         if (escaped) PlayerPrefs.SetInt("pref_key_escaped", 1);
-        PlayerPrefs.SetInt("max_passed_level", level - 1);
-        PlayerPrefs.SetInt("current_level", level);
         PlayerPrefs.Save();
         Fresh.StartGame();
-        Assert.True(Host.Click("playButton"));
-        Host.Step(3f);
+        Play();
         Host.Click("closeButton");   // the notification guide, if it shows
         Host.Step(0.5f);
     }
