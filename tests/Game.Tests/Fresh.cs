@@ -132,4 +132,11 @@ public static class Fresh
         for (float t = 0; t < seconds && !done(); t += 0.1f) Host.Step(0.1f);
         return done();
     }
+
+    /// <summary>The phone's messages for a rewarded video of that view watched to its end.</summary>
+    public static void AdWatched(int viewId)
+    {
+        AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", viewId.ToString());
+        AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", viewId.ToString());
+    }
 }

@@ -195,8 +195,7 @@ public class HelperTests
         Host.Step(0.5f);
         Assert.Contains(AndroidPhone.Calls, c => c.EndsWith(".showAd(4)"));
 
-        AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", "4");
-        AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", "4");
+        AdWatched(4);
         Host.Step(1f);
         Assert.True(Shows("FreeCoinsClamDialog"));
         Assert.True(Host.Click("clamButton"));

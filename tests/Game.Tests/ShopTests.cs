@@ -223,8 +223,7 @@ public class ShopTests
         Host.Step(0.5f);
         Assert.Contains(AndroidPhone.Calls, c => c.EndsWith(".showAd(1)"));
 
-        AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", "1");
-        AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", "1");
+        AdWatched(1);
         Host.Step(1f);
         Assert.True(Shows("SpinRewardDialog"));
         Host.Step(12f);

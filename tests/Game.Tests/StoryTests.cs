@@ -106,8 +106,7 @@ public class StoryTests
         Assert.True(Host.Click("watchAdButton"));
         Host.Step(0.5f);
         Assert.Contains(AndroidPhone.Calls, c => c.EndsWith(".showAd(7)"));
-        AndroidPhone.Send("AndroidAdBridge", "OnAdRewarded", "7");
-        AndroidPhone.Send("AndroidAdBridge", "OnAdClosed", "7");
+        AdWatched(7);
 
         Assert.True(Until(() => Shows("UpgradeSucceedDialog")), Host.Screen());
         Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
