@@ -91,10 +91,12 @@ public class ChallengeTests
         Assert.True(Shows("ChallengeRewardDialog"));
 
         PlayerPrefs.SetString("last_challenge_time", DateTime.Now.AddDays(-1).AddMinutes(-1).ToString());
-        Assert.True(Host.Click("homeBtn"));
-        Host.Step(3f);
+        PlayerPrefs.Save();
+        Host.Reset();
+        Fresh.StartGame();                                         // a new run the next day
         OpenDailyChallenge();
-        Assert.Equal("DailyChallenge", Host.ActiveScene);         // the next day it is offered again
+        Assert.Equal("DailyChallenge", Host.ActiveScene);         // it is offered again, from its first level
+        Assert.Contains("missionText \"1/3\"", Host.Screen());
     }
 
     [Fact]

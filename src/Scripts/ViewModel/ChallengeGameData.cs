@@ -67,7 +67,8 @@ public static class ChallengeGameData {
       }
       else {
         //已到最後一天
-        return;
+        CPlayerPrefs.SetInt("challenge_current_level", mCurrentLevel);
+        CPlayerPrefs.Save();
       }
     }
 
