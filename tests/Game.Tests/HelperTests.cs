@@ -70,6 +70,21 @@ public class HelperTests
     }
 
     [Fact]
+    public void AHintPaidWithDiamondsIsKeptInTheNextRun()
+    {
+        Level(6, freeBombs: 0);
+        SetDiamonds(180);
+        for (int i = 0; i < 3; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }
+        Assert.Equal("TR__", Typed());
+        Assert.Equal(0, CurrencyManager.DiamondCount);
+
+        Host.Reset();
+        Fresh.StartGame();
+        Play();
+        Assert.Equal("TR__", Typed());
+    }
+
+    [Fact]
     public void UndoAfterAHintTakesTheTappedCellsLetter()
     {
         Level(6);   // TREE, the T given as the level's hint
@@ -144,7 +159,8 @@ public class HelperTests
         Assert.True(Host.Click("spinButton"));   // CLAIM
         Host.Step(3f);
         Assert.False(Shows("LuckySpinDialog"));
-        Assert.Equal("TR__", Typed());   // the free hint
+        Assert.Equal("TR__", Typed());   // the free hint, saved at once
+        Assert.Equal("TR", CacheUtil.Load<LevelProgressInfo>("lvlpgr.dat").HintLetter);
 
         Host.Step(8f);
         Assert.Equal(hidden, button.anchoredPosition.x);

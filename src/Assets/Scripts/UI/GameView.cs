@@ -813,6 +813,7 @@ public class GameView : MonoBehaviour
         if (progressInfo.HintLetter.Length < progressInfo.LengthOfAnswer)
         {
             DisplayHint();
+            GameData.SaveProgress();
         }
     }
 
@@ -1026,6 +1027,7 @@ public class GameView : MonoBehaviour
             {
                 DisplayHint(isBomb);
                 CurrencyManager.SubDiamond(60);
+                GameData.SaveProgress();
                 Reg.PlatformAPI.ReportEvent("game", "hint", GameData.CurrentLevel.ToString());
                 UserBehaviorUtil.TrackUserBehavior("game", "use_hint", true);
                 Reg.PlatformAPI.RecordFbAppEvent("fb_mobile_search");
