@@ -85,6 +85,17 @@ public class HelperTests
     }
 
     [Fact]
+    public void HintingTheLastLetterWinsTheLevel()
+    {
+        Level(6, freeBombs: 0);
+        SetDiamonds(300);
+        for (int i = 0; i < 5; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }
+        Assert.Equal("TREE", Typed());
+        Host.Step(4f);
+        Assert.True(Shows("LevelClearDialog"));
+    }
+
+    [Fact]
     public void UndoAfterAHintTakesTheTappedCellsLetter()
     {
         Level(6);   // TREE, the T given as the level's hint

@@ -72,6 +72,20 @@ public class SideStoryTests
     }
 
     [Fact]
+    public void HintingTheLastLetterWinsTheLevel()
+    {
+        Home();
+        OpenSideStory();
+        Assert.True(Until(() => AtLevel(1)), Host.Screen());
+        CurrencyManager.AddDiamond(300);
+
+        for (int i = 0; i < 5; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }   // KEY: two useless letters, then three hints
+
+        Assert.Equal("KEY", Typed());
+        Assert.True(Until(() => AtLevel(2)), Host.Screen());
+    }
+
+    [Fact]
     public void SixthLevelEndsInTheCorridorAndEndDialogsAndContinueReturnsToTheGame()
     {
         Home(6);

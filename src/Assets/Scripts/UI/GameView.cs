@@ -1083,6 +1083,12 @@ public class GameView : MonoBehaviour
 
         _freeze = false;
         operatingZone.OnInputAnswerCleared();
+        if (progressInfo.HintLetter.Length == currentLevelVo.LengthOfAnswer)
+        {
+            _freeze = true;
+            operatingZone.LetterBoxCloseClicked();
+            Timer.Schedule(0.1f, HandleUserAnswer, this);
+        }
     }
 
     private void OnLetterBackSpace(AppEvent<int> eve)

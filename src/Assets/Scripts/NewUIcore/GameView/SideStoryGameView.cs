@@ -578,6 +578,11 @@ public class SideStoryGameView : MonoBehaviour
         wordPreviewer.UpdateCursor();
         
         operatingZone.OnInputAnswerCleared();
+        if (progressInfo.HintLetter.Length == currentLevelVo.LengthOfAnswer)
+        {
+            operatingZone.LetterBoxCloseClicked();
+            HandleCorrectAnswerWord(CheckUserAnswer(progressInfo.Answer, currentLevelVo.Answer));
+        }
     }
 
     private void OnLetterBackSpace(AppEvent<int> eve)
