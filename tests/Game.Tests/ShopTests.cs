@@ -79,16 +79,20 @@ public class ShopTests
         Assert.True(Shows("PaymentFailedDialog"));
         Assert.Equal(before, CurrencyManager.DiamondCount);
 
-        // the remove-ads purchase, and a reply with no purchase pending, do not throw
+        // the remove-ads purchase, whose retry buys remove-ads again, and a reply with no purchase pending, do not throw
         Assert.True(Host.Click("closeButton"));
         Host.Step(1f);
         Assert.True(Host.Click("RemoveAdButton"));
         Host.Step(1.5f);
         Assert.Equal("no_ads", LastBought());
         Assert.True(Shows("PaymentFailedDialog"));
+        Assert.True(Host.Click("retryButton"));
+        Host.Step(1.5f);
+        Assert.Equal(2, AndroidPhone.Calls.Count(c => c.Contains(".buyCoins(no_ads)")));
         AndroidPhone.Send("PaymentController", "PaymentFailure", "coin_1");
         Host.Step(1f);
         Assert.Equal(before, CurrencyManager.DiamondCount);
+        Assert.Empty(Host.Errors);
     }
 
     // ---------- the shop's video item ----------

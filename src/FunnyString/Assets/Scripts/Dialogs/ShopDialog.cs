@@ -158,7 +158,7 @@ public class ShopDialog : DialogBase<DialogContext>
 
     void OnRemoveAdClicked()
     {
-        Reg.PlatformAPI.BuyCoin("no_ads");
+        MonoSingleton<PaymentController>.Instance.GotoPayment(new SkuInfo(0, "no_ads", 0f, 0, 0f) { Type = SkuType.RemoveAds });
         FirebaseAnalyticsUtil.recordUserBehavior("Store_noads");
     }
 
