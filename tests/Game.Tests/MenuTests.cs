@@ -80,6 +80,21 @@ public class MenuTests
     }
 
     [Fact]
+    public void TheLevelListMarksThePassedLevelsTheCurrentOneAndTheLockedOnes()
+    {
+        Returning(15);
+        Fresh.StartGame();
+        Click("levelListButton", 2f);
+        var items = UnityEngine.Object.FindObjectsOfType<LevelListItem>().Where(i => i.gameObject.activeInHierarchy).ToArray();
+        Assert.Contains(items, i => i.LevelOrder == 16);
+        foreach (var item in items)
+        {
+            var marks = new[] { "passImage", "headImage", "lockImage" }.Where(n => item.transform.Find(n).gameObject.activeSelf);
+            Assert.Equal(item.LevelOrder < 15 ? "passImage" : item.LevelOrder == 15 ? "headImage" : "lockImage", string.Join(",", marks));
+        }
+    }
+
+    [Fact]
     public void OneStarOffersFeedbackAndFiveStarsOfferTheStore()
     {
         Home();
@@ -239,8 +254,10 @@ public class MenuTests
         InLevel(6);
         Click("howToPlayButton");
         Assert.True(Shows("HowToPlayDialog"));
+        Func<int> lit = () => GameObject.Find("pageTurning").GetComponentsInChildren<Image>().Count(i => i.name == "lightDots");
+        Assert.Equal(1, lit());   // the first page's dot
         Click("leftButton");   // the next page
-        Assert.Equal(1, GameObject.Find("pageTurning").GetComponentsInChildren<Image>().Count(i => i.name == "lightDots"));
+        Assert.Equal(1, lit());
         Assert.DoesNotContain("bombParticle", Host.Screen());   // the bomb page's animation
         Click("closeButton");
         Assert.False(Shows("HowToPlayDialog"));
