@@ -91,6 +91,16 @@ public class ShopTests
         Assert.Equal(before, CurrencyManager.DiamondCount);
     }
 
+    [Fact]
+    public void AnAdFreeUsersShopHidesTheRemoveAdsButtonAndListsOneNewIdeaItem()
+    {
+        Returning(1, ("getRemoveAdsUnlocked", true));
+        Fresh.StartGame();
+        OpenShop();
+        Assert.False(Host.Click("RemoveAdButton"));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<NewIdeaItem>(), i => i.gameObject.activeInHierarchy);
+    }
+
     // ---------- the shop's video item ----------
 
     [Fact]
