@@ -242,4 +242,19 @@ public class ShopTests
         Assert.Equal(before, CurrencyManager.DiamondCount);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void AnOfferedFloatVideoAdPlaysAtTheLevelClear()
+    {
+        const string url = "http://example.invalid/ad.mp4";
+        Returning(23, ("getTransferFlowAds", "{\"offers\":[{\"id\":1,\"weight\":1,\"appId\":7,\"videoUrl\":\"" + url + "\"}]}"));
+        System.IO.File.WriteAllText(DownloadManager.GetLocalFile(url), "");   // downloaded before: no network
+        Fresh.StartGame();
+        Play();
+        Tap("RED");
+        Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
+        Host.Step(1f);
+        Assert.Contains("AnalyticsHelper.sendEvents(ig_float_ads, show, 7_1)", AndroidPhone.Calls);
+        Assert.Empty(Host.Errors);
+    }
 }
