@@ -85,13 +85,14 @@ public class StoryTests
 
         Assert.True(Until(() => Shows("ObjectUpgradeDialog")), Host.Screen());
         Assert.Contains("  watchAdButton [Button off]\n  loadingImg\n", Host.Screen());
+        Assert.Contains("  objectImage (tool_2)\n", Host.Screen());
         Host.Click("watchAdButton");   // a tap on the disabled button does nothing
         Host.Step(0.5f);
         Assert.DoesNotContain(AndroidPhone.Calls, c => c.Contains(".showAd("));
         Assert.True(Host.Click("nothanksButton"));
 
         Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
-        Assert.Contains("    Shovel\n", Host.Screen());
+        Assert.Contains("    Shovel\n      iconImage (tool_2)\n", Host.Screen());
     }
 
     [Fact]
@@ -132,6 +133,7 @@ public class StoryTests
     {
         PlayFrom(9);
         Assert.Equal("Synopsis", Host.ActiveScene);
+        Assert.DoesNotContain("Shovel", Host.Screen());   // it unlocks at level 13
 
         Tap("GARDEN");
 
@@ -144,5 +146,6 @@ public class StoryTests
         Assert.Equal("Home", Host.ActiveScene);
         Assert.True(GameData.IsEscaped);
         Assert.Contains("finishBg", Host.Screen());
+        Assert.DoesNotContain("iconImage", Host.Screen());   // no escape object
     }
 }
