@@ -1,5 +1,5 @@
 // The host: loads "Splash" and runs the game on the engine stand-in, driven by commands on standard input:
-// wait SECONDS, click NAME, key escape, type NAME TEXT, show. End of input ends the run.
+// wait SECONDS, click NAME, key escape, type NAME TEXT, show. End of input ends the run: the player closes the app.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -21,3 +21,4 @@ while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
     }
 }
 if (Host.QuitRequested) Console.WriteLine("quit");
+Application.Quit();   // as Unity does on closing: OnApplicationQuit, then the PlayerPrefs saved
