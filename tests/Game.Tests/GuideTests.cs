@@ -180,7 +180,7 @@ public class GuideTests
     }
 
     [Fact]
-    public void Level12_IdleTenSeconds_TheHandPointsAtTheFreeHintButton()
+    public void Level12_TapsKeepTheHandAway_IdleTenSeconds_ItPointsAtTheFreeHintButton()
     {
         Returning(12);
         Fresh.StartGame();
@@ -189,6 +189,9 @@ public class GuideTests
         Host.Step(1f);
         GameObject.Find("freeCoinsButton").transform.position = new Vector3(5f, 7f, 0f);
         GameObject.Find("bombButton").transform.position = new Vector3(-5f, 2f, 0f);
+        Assert.Null(GameObject.Find("hand"));
+        foreach (var letter in "KIT") { Host.Step(3f); Tap(letter.ToString()); }   // a tap starts the idle time again
+        Host.Step(3f);
         Assert.Null(GameObject.Find("hand"));
 
         Host.Step(11f);
