@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -32,15 +34,23 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className, true) { }
     }
 
-    // The phone's Java side, and the test API. A call answers what a test set with Answer(method, value), else
-    // default(T) ("" for a string). buyCoins(sku) is answered a second later through the message the Java side
-    // sends: PaymentController.PaymentFailure(sku) (PaymentSuccess if a test answered "buyCoins" with true).
-    // verifyGiftCode(code) is answered only if a test answered "verifyGiftCode" with the server's json: then
-    // GiftCodeManager.OnGiftCodeVerificationCallback(json) on a later frame. Ads: none is ever loaded; nothing is sent.
+    // The phone's Java side, and the test API. A call answers what a test set with Answer(method, value), else the
+    // phone's own answer: getVersionName Application.version, isNotificationOn what setIsNotificationOn last set (kept
+    // in the profile folder, Application.persistentDataPath/notification_on, across runs), and what the JSON file named
+    // by the environment variable UNITY_PHONE_ANSWERS gives ({"method": value}, as Answer would set it; never
+    // buyCoins, getRemoveAdsUnlocked, isNoAdsPriceSku or verifyGiftCode); else default(T) ("" for a string).
+    // buyCoins(sku) is answered a second later through the message the Java side sends:
+    // PaymentController.PaymentFailure(sku) (PaymentSuccess if a test answered "buyCoins" with true).
+    // verifyGiftCode(code) with the server's json if a test answered "verifyGiftCode" with it: then
+    // GiftCodeManager.OnGiftCodeVerificationCallback(json) on a later frame; else, with no network,
+    // GiftCodeManager.OnGiftCodeVerificationError a second later. Ads: none is ever loaded; nothing is sent.
     public static class AndroidPhone
     {
         public static List<string> Calls = new List<string>();
         static readonly Dictionary<string, object> s_Answers = new Dictionary<string, object>();
+        static Dictionary<string, object> s_FileAnswers;   // from UNITY_PHONE_ANSWERS, read once
+        static readonly string[] s_NeverFromFile = { "buyCoins", "getRemoveAdsUnlocked", "isNoAdsPriceSku", "verifyGiftCode" };
+        static string NotificationFile { get { return Path.Combine(Application.persistentDataPath, "notification_on"); } }
         static List<KeyValuePair<float, string[]>> s_Queue = new List<KeyValuePair<float, string[]>>();   // (due time, [object, method, message])
         static bool s_Hooked;
 
@@ -116,7 +126,7 @@ namespace UnityEngine
             Log(className, method, args);
             React(method, args);
             object v;
-            if (s_Answers.TryGetValue(method, out v))
+            if (s_Answers.TryGetValue(method, out v) || Own(method, out v))
             {
                 if (v == null) return default(T);
                 if (v is T) return (T)v;
@@ -125,6 +135,26 @@ namespace UnityEngine
             }
             if (typeof(T) == typeof(string)) return (T)(object)"";
             return default(T);
+        }
+
+        // the phone's own answer, where a test set none
+        static bool Own(string method, out object v)
+        {
+            if (method == "getVersionName") { v = Application.version; return true; }
+            if (method == "isNotificationOn") { v = File.Exists(NotificationFile) && File.ReadAllText(NotificationFile) == "1"; return true; }
+            if (s_FileAnswers == null)
+            {
+                s_FileAnswers = new Dictionary<string, object>();
+                var path = Environment.GetEnvironmentVariable("UNITY_PHONE_ANSWERS");
+                if (!string.IsNullOrEmpty(path))
+                    foreach (var p in JsonDocument.Parse(File.ReadAllText(path)).RootElement.EnumerateObject())
+                        if (!s_NeverFromFile.Contains(p.Name))
+                            s_FileAnswers[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString()
+                                : p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetDouble()
+                                : p.Value.ValueKind == JsonValueKind.True || p.Value.ValueKind == JsonValueKind.False ? (object)p.Value.GetBoolean()
+                                : p.Value.GetRawText();
+            }
+            return s_FileAnswers.TryGetValue(method, out v);
         }
 
         // what the Java side sends back for the calls that answer through a message
@@ -144,6 +174,11 @@ namespace UnityEngine
                 case "verifyGiftCode":
                     if (s_Answers.TryGetValue("verifyGiftCode", out v) && v is string)
                         Send("GiftCodeManager", "OnGiftCodeVerificationCallback", (string)v);
+                    else
+                        Send("GiftCodeManager", "OnGiftCodeVerificationError", "", 1f);   // no network
+                    break;
+                case "setIsNotificationOn":
+                    File.WriteAllText(NotificationFile, first);
                     break;
             }
         }

@@ -64,6 +64,7 @@ public class MenuTests
         Assert.Contains("closedBgMusicImage", screen);
         Assert.Contains("closedButtonSoundImage", screen);
         Assert.DoesNotContain("openedBgMusicImage", screen);
+        Assert.Contains("openNotificationOnImage", screen);
         Assert.False(GameOptions.Instance.IsBgMusicOn);
     }
 
@@ -124,7 +125,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void AnEmptyGiftCodeIsRefusedAndARepliedCodeAddsItsDiamonds()
+    public void AnEmptyGiftCodeIsRefused_WithNoNetworkACodeFails_ARepliedCodeAddsItsDiamonds()
     {
         Home();
         Click("settingsButton");
@@ -138,13 +139,17 @@ public class MenuTests
 
         int before = CurrencyManager.DiamondCount;
         Assert.True(Host.Type("codeInputField", "GIFT50"));
-        Click("checkBtn", 2f);
+        Click("checkBtn", 0.5f);
         Assert.Contains("UnityPlayerActivity.verifyGiftCode(GIFT50)", AndroidPhone.Calls);
         Assert.True(Shows("LoadingDialog"));
-        Assert.Equal(before, CurrencyManager.DiamondCount);   // the phone has no server: no reply yet
+        Host.Step(1f);   // the phone has no network: an error a second later
+        Assert.Contains("toast: Network error.\n", Host.Screen());
+        Assert.Contains("checkBtn [Button]\n", Host.Screen());
+        Assert.False(Shows("LoadingDialog"));
+        Assert.Equal(before, CurrencyManager.DiamondCount);
 
-        AndroidPhone.Send("GiftCodeManager", "OnGiftCodeVerificationCallback", "{\"code\":0,\"data\":{\"params\":{\"diamond\":50}},\"msg\":\"\"}");
-        Host.Step(5f);
+        AndroidPhone.Answer("verifyGiftCode", "{\"code\":0,\"data\":{\"params\":{\"diamond\":50}},\"msg\":\"\"}");
+        Click("checkBtn", 5f);
         Assert.Equal(before + 50, CurrencyManager.DiamondCount);
         Assert.False(Shows("LoadingDialog"));
         Assert.False(Shows("GiftCodeDialog"));
