@@ -1,4 +1,4 @@
-// Stand-in for Unity's media and art: Camera, Animator (plays states from Resources/<controller path>.json), AudioSource/AudioListener/AudioClip, ParticleSystem, VideoPlayer, Sprite, Texture, Material, WWW: state only, nothing is drawn or heard.
+// Stand-in for Unity's media and art: Camera, Animator (plays states from Resources/<controller path>.json), AudioSource/AudioListener/AudioClip, ParticleSystem, VideoPlayer, Sprite, Texture, Material, WWW (a file:// URL read): state only, nothing is drawn or heard.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -506,21 +506,23 @@ namespace UnityEngine
         }
     }
 
-    // never reaches a network: done at once, with an error and no texture
+    // never reaches a network: done at once, with an error and no texture; a file:// URL is read from the disk
+    // (its texture takes the image's size, see Texture2D.LoadImage)
     public class WWW : CustomYieldInstruction, IDisposable
     {
         public WWW(string url)
         {
             this.url = url;
-            error = "Cannot connect to destination host (no network in this player)";
+            if (url != null && url.StartsWith("file://") && File.Exists(url.Substring(7))) bytes = File.ReadAllBytes(url.Substring(7));
+            else error = "Cannot connect to destination host (no network in this player)";
         }
         public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
-        public Texture2D texture { get { return null; } }
-        public string text { get { return ""; } }
-        public byte[] bytes { get { return new byte[0]; } }
+        public Texture2D texture { get { if (error != null) return null; var t = new Texture2D(8, 8); t.LoadImage(bytes); return t; } }
+        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+        public byte[] bytes { get; private set; } = new byte[0];
         public override bool keepWaiting { get { return false; } }
         public void Dispose() { }
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
