@@ -146,17 +146,13 @@ namespace UnityEngine
             {
                 s_FileAnswers = new Dictionary<string, object>();
                 var path = Environment.GetEnvironmentVariable("UNITY_PHONE_ANSWERS");
-                try
-                {
-                    if (!string.IsNullOrEmpty(path))
-                        foreach (var p in JsonDocument.Parse(File.ReadAllText(path)).RootElement.EnumerateObject())
-                            if (!s_NeverFromFile.Contains(p.Name))
-                                s_FileAnswers[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString()
-                                    : p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetDouble()
-                                    : p.Value.ValueKind == JsonValueKind.True || p.Value.ValueKind == JsonValueKind.False ? (object)p.Value.GetBoolean()
-                                    : p.Value.GetRawText();
-                }
-                catch (Exception e) { Console.Error.WriteLine("UNITY_PHONE_ANSWERS: " + e.Message); }   // the phone answers on, without that file
+                if (!string.IsNullOrEmpty(path))
+                    foreach (var p in JsonDocument.Parse(File.ReadAllText(path)).RootElement.EnumerateObject())
+                        if (!s_NeverFromFile.Contains(p.Name))
+                            s_FileAnswers[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString()
+                                : p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetDouble()
+                                : p.Value.ValueKind == JsonValueKind.True || p.Value.ValueKind == JsonValueKind.False ? (object)p.Value.GetBoolean()
+                                : p.Value.GetRawText();
             }
             return s_FileAnswers.TryGetValue(method, out v);
         }
