@@ -70,7 +70,7 @@ public class HelperTests
     }
 
     [Fact]
-    public void AHintPaidWithDiamondsIsKeptInTheNextRun()
+    public void AHintPaidWithDiamondsIsKeptInTheNextRun_HintingTheLastLetterWinsTheLevel()
     {
         Level(6, freeBombs: 0);
         SetDiamonds(180);
@@ -82,14 +82,9 @@ public class HelperTests
         Fresh.StartGame();
         Play();
         Assert.Equal("TR__", Typed());
-    }
 
-    [Fact]
-    public void HintingTheLastLetterWinsTheLevel()
-    {
-        Level(6, freeBombs: 0);
-        SetDiamonds(300);
-        for (int i = 0; i < 5; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }
+        SetDiamonds(120);
+        for (int i = 0; i < 2; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }
         Assert.Equal("TREE", Typed());
         Host.Step(4f);
         Assert.True(Shows("LevelClearDialog"));
