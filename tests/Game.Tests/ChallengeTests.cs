@@ -100,6 +100,22 @@ public class ChallengeTests
     }
 
     [Fact]
+    public void AHintPaidWithDiamondsIsSaved_HintingTheWholeWordWins()
+    {
+        Home();
+        OpenDailyChallenge();
+        Win("TEAM", 4);                                            // on to level 2, BLUE, where the bomb shows
+        CurrencyManager.ClearFreeBomb();
+        CurrencyManager.AddDiamond(360);
+
+        for (int i = 0; i < 3; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }   // BLUE: two useless letters, then the B
+        Assert.Equal("B", CacheUtil.Load<ChallengeLevelProgressInfo>("cglvlpgr.dat").LevelProgressInfo.HintLetter);
+        for (int i = 0; i < 3; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }
+
+        Assert.True(Until(() => Shows("ChallengeWinDialog")), Host.Screen());
+    }
+
+    [Fact]
     public void AllLevelsOfADayAreNotOfferedUntilADayHasPassed()
     {
         Fresh.Profile();

@@ -72,14 +72,17 @@ public class SideStoryTests
     }
 
     [Fact]
-    public void HintingTheLastLetterWinsTheLevel()
+    public void AHintPaidWithDiamondsIsSaved_HintingTheLastLetterWinsTheLevel()
     {
         Home();
         OpenSideStory();
         Assert.True(Until(() => AtLevel(1)), Host.Screen());
+        CurrencyManager.ClearFreeBomb();
         CurrencyManager.AddDiamond(300);
 
-        for (int i = 0; i < 5; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }   // KEY: two useless letters, then three hints
+        for (int i = 0; i < 3; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }   // KEY: two useless letters, then the K
+        Assert.Equal("K", CacheUtil.Load<LevelProgressInfo>("sidelvlpgr.dat").HintLetter);   // paid with diamonds, saved at once
+        for (int i = 0; i < 2; i++) { Assert.True(Host.Click("bombButton")); Host.Step(2f); }
 
         Assert.Equal("KEY", Typed());
         Assert.True(Until(() => AtLevel(2)), Host.Screen());

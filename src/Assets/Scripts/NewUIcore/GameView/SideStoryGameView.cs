@@ -456,6 +456,7 @@ public class SideStoryGameView : MonoBehaviour
         if (progressInfo.HintLetter.Length < progressInfo.LengthOfAnswer)
         {
             DisplayHint(false);
+            GameData.SaveSideProgress();
         }
     }
 
@@ -544,6 +545,7 @@ public class SideStoryGameView : MonoBehaviour
         {
             DisplayHint(isBomb);
             CurrencyManager.SubDiamond(60);
+            GameData.SaveSideProgress();
         }
         else
         {

@@ -478,6 +478,7 @@ public class GameViewChallenge : MonoBehaviour
         if (progressInfo.LevelProgressInfo.HintLetter.Length < progressInfo.LevelProgressInfo.LengthOfAnswer)
         {
             DisplayHint(false);//free use, not bomb
+            ChallengeGameData.SaveProgress();
         }
     }
 
@@ -576,6 +577,7 @@ public class GameViewChallenge : MonoBehaviour
         {
             DisplayHint(isBomb);
             CurrencyManager.SubDiamond(60);
+            ChallengeGameData.SaveProgress();
 
             Reg.PlatformAPI.ReportEvent("challenge", "hint", ChallengeGameData.CurrentLevel.ToString());
             UserBehaviorUtil.TrackUserBehavior("challenge", "use_hint", true);
@@ -616,6 +618,12 @@ public class GameViewChallenge : MonoBehaviour
         wordPreviewer.UpdateCursor();
         _freeze = false;
         operatingZone.OnInputAnswerCleared();
+        if (progressInfo.LevelProgressInfo.HintLetter.Length == currentLevelVo.LengthOfAnswer)
+        {
+            _freeze = true;
+            operatingZone.LetterBoxCloseClicked();
+            HandleCorrectAnswerWord(CheckUserAnswer(progressInfo.LevelProgressInfo.Answer, currentLevelVo.Answer));
+        }
     }
 
     private void OnLetterBackSpace(AppEvent<int> eve)
