@@ -122,6 +122,34 @@ public class GuideTests
     }
 
     [Fact]
+    public void Level8_TheFrozenGuidePointsAtW_AnExtraWordThawsItForGood_TheBombEndsTheGuide()
+    {
+        Returning(8, ("getFrozenAndBoomTestGroup", 2));   // WATER from WATERSHO, W frozen
+        CPlayerPrefs.SetBool("all_guides_completed_v10", false);
+        CPlayerPrefs.SetString("guide_game_prelude", "{\"GroupKey\":\"game_prelude\",\"StepId\":2}");
+        PlayerPrefs.Save();
+        Fresh.StartGame();
+        Play();
+        Host.Click("closeButton");   // the notification guide
+        Host.Step(1f);
+        Assert.Contains("tipText \"Unfreeze this letter by finding an extra word.\"", Host.Screen());
+        Assert.Equal(1, Step("frozen"));
+
+        Tap("SHORE");   // an extra word
+        Host.Step(4f);
+        Assert.Equal("", CacheUtil.Load<LevelProgressInfo>("lvlpgr.dat").FrozenLetters);
+        Assert.True(Host.Click("bombButton"));
+        Host.Step(1f);
+        Assert.True(Done("frozen"));
+        Assert.False(Shows("GuideTutorialDialog"));
+
+        Host.Reset();
+        Fresh.StartGame();
+        Play();
+        Assert.DoesNotContain("frozenImg", Host.Screen());
+    }
+
+    [Fact]
     public void FirstChallengeVisit_TheGuidesTalkThenLeadThroughCatAndGem_ThenTheAnswerWins()
     {
         Fresh.Profile();

@@ -704,6 +704,7 @@ public class GameView : MonoBehaviour
                 if (UserStrategy.IsFrozenOptimizationMode())
                 {
                     operatingZone.UnfreezeLetters();
+                    GameData.SaveProgress();
                 }
             }
 

@@ -16,6 +16,18 @@ public class FrozenGuide : GuideObject
         get { return "frozen"; }
     }
 
+    protected override void Awake()
+    {
+        base.Awake();
+        Reg.EventDispatcher.AddEventListener(AppEventType.ClickBomb, "OnBombClicked", this, false);
+    }
+
+    protected override void OnDestroy()
+    {
+        Reg.EventDispatcher.RemoveEventListener(AppEventType.ClickBomb, "OnBombClicked", this, false);
+        base.OnDestroy();
+    }
+
     public override bool TryTriggerSelf()
     {
         if (CPlayerPrefs.GetBool("is_frozen_guide_show", false))
