@@ -145,6 +145,19 @@ public class HelperTests
         Assert.Equal("K______", Typed());
     }
 
+    [Fact]
+    public void FreeBombGroup_PastLevelTwelveTheBombCostsDiamondsAndTheButtonOffersNoFreeBomb()
+    {
+        Level(14, 5, ("getFrozenAndBoomTestGroup", 3));   // the free bombs are cleared as the level opens
+        SetDiamonds(200);
+        Assert.DoesNotContain("FREE", Host.Screen());
+
+        Assert.True(Host.Click("bombButton"));
+        Host.Step(1f);
+        Assert.Equal(140, CurrencyManager.DiamondCount);
+        Assert.DoesNotContain("FREE", Host.Screen());
+    }
+
     // ---------- lucky spin ----------
 
     [Fact]

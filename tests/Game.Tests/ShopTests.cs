@@ -133,6 +133,13 @@ public class ShopTests
         Assert.False(Shows("LandingRewardDialog"));
     }
 
+    // the days of the sign-in whose mark shows
+    static string Days(string mark)
+    {
+        var items = GameObject.Find("Content").GetComponentsInChildren<LandingRewardItem>();
+        return string.Concat(items.Select((item, i) => item.transform.Find(mark).gameObject.activeSelf ? (i + 1).ToString() : ""));
+    }
+
     static void NextDay()
     {
         var yesterday = DateTime.Now.AddDays(-1).AddMinutes(-1);
@@ -155,7 +162,14 @@ public class ShopTests
         Assert.Equal(before + 60, CurrencyManager.DiamondCount);
         Assert.Equal(2, PlayerPrefs.GetInt("landing_reward_count"));
 
+        Assert.Null(GameObject.Find("showText"));                       // the folded banner: its icon alone
+        Assert.NotNull(GameObject.Find("icon"));
+
         NextDay();                                                       // day 2: 100 diamonds
+        Assert.Equal("1", Days("clear"));
+        Assert.Equal("2", Days("light"));
+        Assert.Equal("2", Days("frame"));
+        Assert.Null(GameObject.Find("mask"));
         before = CurrencyManager.DiamondCount;
         ClaimSignIn();
         Assert.Equal(before + 100, CurrencyManager.DiamondCount);
