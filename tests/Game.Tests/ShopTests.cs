@@ -262,6 +262,27 @@ public class ShopTests
     }
 
     [Fact]
+    public void AChapterEndVideoDoublesTheRewardThenMovesOnToTheNextLevel()
+    {
+        Returning(20, ("isAdLoadedWhenShow", true));
+        Fresh.StartGame();
+        Play();
+        Tap("WATER");
+        Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
+        Host.Step(8f);
+        int before = CurrencyManager.DiamondCount;
+        Assert.True(Host.Click("watchVideoBtn"));
+        Host.Step(0.5f);
+
+        AdWatched(3);
+        Host.Step(12f);
+        Assert.False(Shows("LevelClearDialog"), Host.Screen());
+        Assert.Equal(before + 2 * UserStrategy.GetChapterClearRewardCount(), CurrencyManager.DiamondCount);
+        Assert.Equal(21, GameData.CurrentLevel);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void AnOfferedFloatVideoAdPlaysAtTheLevelClear()
     {
         const string url = "http://example.invalid/ad.mp4";

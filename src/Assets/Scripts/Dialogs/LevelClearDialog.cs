@@ -541,7 +541,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
         {
             PlayAddDiamondsAnim(diamondCount * 2);
             //如果章节结束
-            InvokeRepeating("OnNextButtonClicked", diamondCount * 0.35f, 0f);
+            Invoke("OnNextButtonClicked", diamondCount * 0.35f);
         }
         else
         {
@@ -552,7 +552,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
             else
             {
                 PlayAddDiamondsAnim(UserStrategy.GetLevelClearRewardCount());
-                InvokeRepeating("OnNextButtonClicked", UserStrategy.GetLevelClearRewardCount() * 0.1f, 0f);
+                Invoke("OnNextButtonClicked", UserStrategy.GetLevelClearRewardCount() * 0.1f);
             }
         }
 
