@@ -123,6 +123,21 @@ public class FoundationTests
     }
 
     [Fact]
+    public void LegacyCoinsBecomeDiamondsThatTheNextRunKeeps()
+    {
+        Fresh.Profile();
+        PlayerPrefs.DeleteKey(CurrencyManager.KEY_HADLE_DEPRECATED_COIN);   // a profile from before the diamonds
+        PlayerPrefs.SetInt("user_coin_count", 2500);
+        Fresh.NewProcess();
+        Assert.Equal(60 + 26, CurrencyManager.DiamondCount);
+
+        UnityEngine.Application.Quit();
+        Host.Reset();
+        Fresh.NewProcess();
+        Assert.Equal(60 + 26, CurrencyManager.DiamondCount);
+    }
+
+    [Fact]
     public void FreeBombsStartAtFiveAndCount()
     {
         Fresh.Profile();

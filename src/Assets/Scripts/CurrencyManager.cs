@@ -27,6 +27,7 @@ public class CurrencyManager
         }
         changedDimonCount += (coinAbove100 / 100) * times;
         DiamondCount += changedDimonCount;
+        CPlayerPrefs.SetInt("user_diamond_count", DiamondCount);
         CPlayerPrefs.SetBool(KEY_HADLE_DEPRECATED_COIN, true);
     }
 
