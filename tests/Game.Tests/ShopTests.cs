@@ -296,4 +296,21 @@ public class ShopTests
         Assert.Contains("AnalyticsHelper.sendEvents(ig_float_ads, show, 7_1)", AndroidPhone.Calls);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void AFloatVideoAdWhoseDownloadFailsLeavesNoFileBehindAndDoesNotShow()
+    {
+        string url = "file://" + System.IO.Path.GetTempPath() + "word-escape-tests/missing.mp4";
+        Returning(23, ("getTransferFlowAds", "{\"offers\":[{\"id\":1,\"weight\":1,\"appId\":7,\"videoUrl\":\"" + url + "\"}]}"));
+        Fresh.StartGame();
+        Play();
+        string tmp = DownloadManager.GetLocalFile(url) + DownloadManager.TMP;
+        for (int i = 0; i < 50 && System.IO.File.Exists(tmp); i++) System.Threading.Thread.Sleep(100);   // the download ends on another thread
+        Assert.False(System.IO.File.Exists(tmp));
+        Tap("RED");
+        Assert.True(Until(() => Shows("LevelClearDialog")), Host.Screen());
+        Host.Step(1f);
+        Assert.DoesNotContain("AnalyticsHelper.sendEvents(ig_float_ads, show, 7_1)", AndroidPhone.Calls);
+        Assert.Empty(Host.Errors);
+    }
 }

@@ -47,6 +47,10 @@ public class DownloadManager
             File.Move(this.localFile + TMP, this.localFile);
             NotifyCompleted(true);
         }
+        else
+        {
+            File.Delete(this.localFile + TMP);
+        }
     }
 
     public static string GetLocalFile(string url)
