@@ -37,6 +37,7 @@ public class VideoRewardUtil : MonoSingleton<VideoRewardUtil>
             {
                 int actualCount = Count - (int)(ts.TotalSeconds / recoveryInterval);
                 UpdateCount(actualCount);
+                loadedTime = loadedTime.AddSeconds((int)(ts.TotalSeconds / recoveryInterval) * recoveryInterval);
                 if (Count <= 0)
                 {
                     isCountingDown = false;

@@ -35,6 +35,7 @@ public class FreeCoinRewardUtil : MonoSingleton<FreeCoinRewardUtil>
             {
                 int actualCount = Count - (int)(ts.TotalSeconds / recoveryInterval);
                 UpdateCount(actualCount);
+                loadedTime = loadedTime.AddSeconds((int)(ts.TotalSeconds / recoveryInterval) * recoveryInterval);
                 if (Count <= 0)
                 {
                     isCountingDown = false;
