@@ -16,7 +16,7 @@ public class CurrencyManager
             return;
         }
         var coin = CPlayerPrefs.GetInt("user_coin_count", 200);
-        int coinAbove100 = coin - 200; 
+        int coinAbove100 = Mathf.Max(0, coin - 200); 
         int changedDimonCount = 0;
         int times = 1;
         while (coinAbove100 > 20 * 100)
