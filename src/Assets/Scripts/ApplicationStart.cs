@@ -63,6 +63,7 @@ public class ApplicationStart : MonoSingleton<ApplicationStart>
         return uri.Query.TrimStart('?')
             .Split(new[] { '&', ';' }, StringSplitOptions.RemoveEmptyEntries)
             .Select(parameter => parameter.Split(new[] {'='}, StringSplitOptions.RemoveEmptyEntries))
+            .Where(parts => parts.Length > 0)
             .GroupBy(
                 parts => parts[0],
                 parts => parts.Length > 2 ? string.Join("=", parts, 1, parts.Length - 1)
