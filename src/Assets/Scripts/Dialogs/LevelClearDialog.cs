@@ -373,6 +373,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
         var seq = DOTween.Sequence();
         seq.AppendCallback(() =>
         {
+            watchVideo.Kill();
             watchVideo = DOTween.Sequence();
             watchVideo.AppendInterval(0.5f);
             watchVideo.Append(watchVideoBtn.gameObject.transform.DOScale(1.1f, 0.2f));
