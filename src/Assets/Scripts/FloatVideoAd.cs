@@ -116,6 +116,10 @@ public class FloatVideoAd : MonoBehaviour
         {
             videoPlayer.prepareCompleted -= this.OnVideoPrepared;
             videoPlayer.loopPointReached -= this.OnEndReached;
+            if (videoPlayer.targetTexture != null)
+            {
+                videoPlayer.targetTexture.Release();
+            }
         }
     }
 
