@@ -121,9 +121,13 @@ public class LevelTests
     {
         Play();
         int diamonds = CurrencyManager.DiamondCount;
+        var burst = Resources.Load<AddDiamondsDialog>("Dialogs/AddDiamondsAnimate_2").GetComponentInChildren<AddDimondsAni>(true);
+        burst.transform.localPosition = new Vector3(0, 300, 0);                 // the prefab's coin burst, off its centre
         AddDiamondsDialog.AddDiamonds(7);
         Host.Step(0.5f);
         Assert.True(Shows("AddDiamondsDialog"));
+        burst = UnityEngine.Object.FindObjectOfType<AddDiamondsDialog>().GetComponentInChildren<AddDimondsAni>();
+        Assert.All(burst.GetComponentsInChildren<UnityEngine.UI.Image>(), c => Assert.Equal(Vector3.zero, c.transform.localPosition));   // the coins burst around it
         Host.Step(5f);
         Assert.False(Shows("AddDiamondsDialog"));
         Assert.Equal(diamonds + 7, CurrencyManager.DiamondCount);

@@ -52,7 +52,6 @@ public class AddDimondsAni : MonoBehaviour {
         float Radius = InitRadius * count / InitCount;
         Radius = Radius > InitRadius ? InitRadius : Radius;
         Vector3 center = new Vector3(Random.Range(-Radius, Radius), Random.Range(-Radius, Radius), 0);
-        center += transform.position;
         return center;
     }
 
