@@ -188,6 +188,22 @@ public class ShopTests
         Assert.False(Shows("LandingRewardDialog"));
     }
 
+    [Fact]
+    public void AfterTwoWeeksTheBannerTakesAnEmailAndShowsItInItsEnlargedPanel()
+    {
+        Home(SignInConfig);
+        PlayerPrefs.SetInt("landing_entity_reward_count", 3);            // the third week
+        Host.Step(1f);
+        ClaimSignIn();
+        Assert.True(Host.Click("dropDownButton"));
+        Host.Step(0.1f);                                                 // the panel still opening
+        Assert.True(Host.Type("mailInputField", "ann@example.com"));
+        Assert.True(Host.Click("submitbutton"));
+        Host.Step(1f);
+        Assert.Equal("ann@example.com", PlayerPrefs.GetString("landing_fourth_mail"));
+        Assert.Equal(-788f, GameObject.Find("signInBg").GetComponent<RectTransform>().anchoredPosition.y);
+    }
+
     // ---------- spin reward ----------
 
     [Fact]

@@ -130,6 +130,8 @@ public class SignInReward : MonoBehaviour
         progressBarBg.rectTransform.DOAnchorPos(new Vector3(0,176),0f);
         submitbutton.gameObject.SetActive(false);
         mailInputField.gameObject.SetActive(false);
+        tweener.Kill();
+        tweener = DOTween.Sequence();
         tweener.Append(signInBg.rectTransform.DOAnchorPosY(-788 * scale,0f));
     }
 
