@@ -96,6 +96,18 @@ public class MenuTests
     }
 
     [Fact]
+    public void AtTheLastLevelTheLevelListShowsComingSoonAndGoesBackOneChapter()
+    {
+        Returning(31);
+        Fresh.StartGame();
+        Click("levelListButton", 2f);
+        Assert.Contains("chapterText \"Chapter 3\"", Host.Screen());
+        Assert.DoesNotContain("rightButton", Host.Screen());   // the coming-soon page, after the last chapter
+        Click("leftButton");
+        Assert.Contains("chapterText \"Chapter 3\"", Host.Screen());
+    }
+
+    [Fact]
     public void OneStarOffersFeedbackAndFiveStarsOfferTheStore()
     {
         Home();

@@ -64,6 +64,8 @@ public class LevelListDialog : DialogBase<LevelListDialogContext>, IPointerDownH
             content.DOLocalMoveX((CurIndex - 1) * -1080, 0f);
 
         chapterText.text = string.Format("Chapter {0}", CurIndex.ToString());
+        if (isFinalLevel)
+            CurIndex += 1; // the coming-soon page shown above
 
         closeButton.onClick.AddListener(OnCloseButtonClicked);
         leftButton.onClick.AddListener(OnLeftButtonClicked);
