@@ -40,6 +40,7 @@ public class AdjustButtonContent : MonoBehaviour,IPointerDownHandler,IPointerUpH
     {
         if (content != null)
         {
+            content.transform.DOKill(true);
             content.transform.DOLocalMoveY(content.transform.localPosition.y - contentMoveOffset, 0.1f);
         }
         
@@ -49,6 +50,7 @@ public class AdjustButtonContent : MonoBehaviour,IPointerDownHandler,IPointerUpH
             {
                 if (c != null)
                 {
+                    c.transform.DOKill(true);
                     c.transform.DOLocalMoveY(c.transform.localPosition.y - contentMoveOffset, 0.1f);
                 }
             }
@@ -58,6 +60,7 @@ public class AdjustButtonContent : MonoBehaviour,IPointerDownHandler,IPointerUpH
     {
         if (content != null)
         {
+            content.transform.DOKill(true);
             content.transform.DOLocalMoveY(content.transform.localPosition.y + contentMoveOffset, 0.1f);
         }
         
@@ -67,6 +70,7 @@ public class AdjustButtonContent : MonoBehaviour,IPointerDownHandler,IPointerUpH
             {
                 if (c != null)
                 {
+                    c.transform.DOKill(true);
                     c.transform.DOLocalMoveY(c.transform.localPosition.y + contentMoveOffset, 0.1f);
                 }
             }
