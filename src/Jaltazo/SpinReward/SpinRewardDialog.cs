@@ -220,7 +220,7 @@ public class SpinRewardDialog : DialogBase<SpinRewardDialogContext>
             {
                 continue;
             }
-            else if (rate < value.chance)
+            else if (value.chance > 0 && rate <= value.chance)
             {
                 spinToIndex = i;
                 break;
