@@ -209,11 +209,12 @@ public class SignInReward : MonoBehaviour
         titleText.gameObject.SetActive(openItem);
         icon.gameObject.SetActive(!openItem);
         signInBg.sprite = signInBgSprite;
+        dropDownButton.image.sprite = dropDownImageSprite;
     }
 
     private bool IsValidEmail(string email)
     {
-        return Regex.IsMatch(email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+        return Regex.IsMatch(email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
     }
 
     private void ChangeSignInProgress(AppEvent evt)

@@ -67,7 +67,7 @@ public class NewIdeaDialog : DialogBase<NewIdeaDialogContext>
 
 	private bool IsValidEmail(string email)
 	{
-		System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+		System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
 		return reg.IsMatch(email);
 	}
 
