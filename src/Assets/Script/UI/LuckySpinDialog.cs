@@ -381,7 +381,7 @@ public class LuckySpinDialog : DialogBase<DialogContext>
         float variance = degree / 2f - 3f;
         baseAngle += UnityEngine.Random.Range(-variance, variance);
 
-        if (baseAngle >= SPIN_SPEED)
+        if (baseAngle >= 360)
         {
             baseAngle -= 360;
         }

@@ -93,7 +93,7 @@ public class ChallengeEntranceDialog : DialogBase {
     private void OnChallengeThreeClicked() {
         SoundHelper.Button();
         if (isSceneOpened) {
-            challengeButton_1.interactable = false;
+            challengeButton_3.interactable = false;
         }
         if (ChallengeGameData.CountinueToPlay()) {
             SceneNavigator.GoChallenge(TransitionType.Blind);

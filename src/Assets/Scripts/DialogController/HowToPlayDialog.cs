@@ -54,6 +54,9 @@ public class HowToPlayDialog : DialogBase<DialogContext>
     protected override void WillClose()
     {
         Reg.EventDispatcher.RemoveEventListener(AppEventType.WhichHowToPlayAnimToPlay, "WhichHowToPlayAnimToPlay", this);
+        tweenerOne.Kill();
+        tweenerTwo.Kill();
+        tweenerThree.Kill();
         base.WillClose();
     }
 

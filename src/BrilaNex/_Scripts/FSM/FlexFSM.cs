@@ -100,7 +100,7 @@ namespace FSM
         /// <returns><c>true</c> if this instance is current state the specified stateId; otherwise, <c>false</c>.</returns>
         /// <param name="stateId">State identifier.</param>
         public bool IsCurrentState(Enum stateId) {
-            return CurrentState.StateId.Equals(stateId);
+            return CurrentState != null && CurrentState.StateId.Equals(stateId);
         }
 
         #region IDisposable implementation

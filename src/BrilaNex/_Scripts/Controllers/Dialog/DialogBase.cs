@@ -31,6 +31,8 @@ public abstract class DialogBase : MonoBehaviour {
 		canvas.worldCamera = Camera.main;
 		if (string.IsNullOrEmpty(sortingLayerName)) {
 			canvas.sortingLayerName = "UI";
+		} else {
+			canvas.sortingLayerName = sortingLayerName;
 		}
 		if (null != viewRectTransform) {
 			originViewScaleValue = viewRectTransform.localScale;
