@@ -130,6 +130,8 @@ public class SignInReward : MonoBehaviour
         progressBarBg.rectTransform.DOAnchorPos(new Vector3(0,176),0f);
         submitbutton.gameObject.SetActive(false);
         mailInputField.gameObject.SetActive(false);
+        tweener.Kill();
+        tweener = DOTween.Sequence();
         tweener.Append(signInBg.rectTransform.DOAnchorPosY(-788 * scale,0f));
     }
 
@@ -207,11 +209,12 @@ public class SignInReward : MonoBehaviour
         titleText.gameObject.SetActive(openItem);
         icon.gameObject.SetActive(!openItem);
         signInBg.sprite = signInBgSprite;
+        dropDownButton.image.sprite = dropDownImageSprite;
     }
 
     private bool IsValidEmail(string email)
     {
-        return Regex.IsMatch(email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+        return Regex.IsMatch(email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
     }
 
     private void ChangeSignInProgress(AppEvent evt)
