@@ -267,4 +267,19 @@ public class GuideTests
         Assert.True(Done("guide_1"));
         Assert.Equal(0, Step("challenge_letters_number"));
     }
+
+    [Fact]
+    public void GuideTypesStoredCapitalised_UnfinishedGuidesStayUnfinished()
+    {
+        Fresh.Profile();
+        foreach (var group in Resources.Load<GuideListVO>("Guide/Guide").Groups)
+        {
+            group.Type = group.Type == "normal" ? "Normal" : "Challenge";
+        }
+        GuideManager.Init();
+        Assert.False(GuideManager.IsAllGuidesCompleted);
+        Assert.False(GuideManager.IsAllChallengeGuidesCompleted);
+        Assert.False(CPlayerPrefs.GetBool("all_guides_completed_v10"));
+        Assert.False(CPlayerPrefs.GetBool("all_challenge_guides_completed"));
+    }
 }

@@ -55,10 +55,10 @@ public static class GuideManager
 
     private static void CheckAllGuidesCompleted(bool broadcast = true)
     {
-        bool isAllGuidesCompleted = allGuideRecords.All(x => x.Value.StepId >= GetGroup(x.Value.GroupKey).EndStepId || GetGroup(x.Value.GroupKey).Type != "normal");
+        bool isAllGuidesCompleted = allGuideRecords.All(x => x.Value.StepId >= GetGroup(x.Value.GroupKey).EndStepId || !StringUtil.IsEqualToIgnoreCase(GetGroup(x.Value.GroupKey).Type, "Normal"));
         IsAllGuidesCompleted = isAllGuidesCompleted;
         CPlayerPrefs.SetBool("all_guides_completed_v10", IsAllGuidesCompleted);
-        bool isAllChallengeGuidesCompleted = allGuideRecords.All(x => x.Value.StepId >= GetGroup(x.Value.GroupKey).EndStepId || GetGroup(x.Value.GroupKey).Type != "challenge");
+        bool isAllChallengeGuidesCompleted = allGuideRecords.All(x => x.Value.StepId >= GetGroup(x.Value.GroupKey).EndStepId || !StringUtil.IsEqualToIgnoreCase(GetGroup(x.Value.GroupKey).Type, "Challenge"));
         IsAllChallengeGuidesCompleted = isAllChallengeGuidesCompleted;
         CPlayerPrefs.SetBool("all_challenge_guides_completed", IsAllChallengeGuidesCompleted);
         if(broadcast)
