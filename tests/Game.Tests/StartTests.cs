@@ -38,4 +38,18 @@ public class StartTests
         Assert.True(Host.Click("yesButton"));
         Assert.True(Host.QuitRequested);
     }
+
+    [Fact]
+    public void NextTappedWhileTheArrestStillPlays_ItStopsBeforeTheJusticeSceneFadesItOut()
+    {
+        Fresh.Profile();
+        Host.Start("Splash");
+        Assert.True(Fresh.Until(() => Host.ActiveScene == "StoryBg"));
+        Host.Step(4f);   // the button listens, the arrest still zooms and its saying types
+        Assert.DoesNotContain("sayingText1 \"You were arrested on suspicion of murder.\"", Host.Screen());
+        Assert.True(Host.Click("Next"));
+        Host.Step(3f);
+        Assert.Equal(0f, GameObject.Find("container1").GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(0f, GameObject.Find("tapImage").GetComponent<UnityEngine.UI.Image>().color.a);   // no tap hint before the justice scene ends
+    }
 }

@@ -79,6 +79,8 @@ public class StoryBgController : SceneBaseController<SceneContext>
 
     Sequence threeTweener;
 
+    Sequence sayingTweener;
+
     Sequence tapTweener;
 
     private string saying1 = "You were arrested on suspicion of murder.";
@@ -109,7 +111,7 @@ public class StoryBgController : SceneBaseController<SceneContext>
 
     private int storyId = 0;
 
-    private bool isPlayNextAnim = false;
+    private bool isPlayNextAnim = true;
 
     public override void Initialize(SceneContext context)
     {
@@ -192,6 +194,7 @@ public class StoryBgController : SceneBaseController<SceneContext>
             {
                 // 字幕播放结束
                 var sequence = DOTween.Sequence();
+                sayingTweener = sequence;
                 sequence.Append(sayingBg1.transform.DOScale(0.75f, 0.35f).SetEase(Ease.OutBack));
                 sequence.Append(sayingText1.DOText(saying1, GetTextTime(saying1), true, ScrambleMode.None, null));
                 sequence.OnComplete(() =>
@@ -209,6 +212,7 @@ public class StoryBgController : SceneBaseController<SceneContext>
     private void ShowScene2()
     {
         KillTapTween();
+        isPlayNextAnim = false;
         justiceAnim.enabled = false;
         container2.SetActive(true);
         canvasGroup2.alpha = 0;
@@ -225,6 +229,7 @@ public class StoryBgController : SceneBaseController<SceneContext>
         twoTweener.AppendCallback(() =>
         {
             TapTextAnim();
+            isPlayNextAnim = true;
         });
     }
 
@@ -244,6 +249,11 @@ public class StoryBgController : SceneBaseController<SceneContext>
     /// </summary>
     private void OnNextClick()
     {
+        if (!isPlayNextAnim)
+        {
+            StopCurrentAnim();
+        }
+
         if (storyId == 3)
         {
             // 剧情播报完跳转至主界面
@@ -380,6 +390,11 @@ public class StoryBgController : SceneBaseController<SceneContext>
             oneTweener.Kill();
             oneTweener = null;
         }
+        if (null != sayingTweener)
+        {
+            sayingTweener.Kill();
+            sayingTweener = null;
+        }
         container1.transform.localScale = new Vector3(1.35f, 1.35f, 1.35f);
         sayingBg1.transform.localScale = Vector3.one;
         sayingText1.text = saying1;
@@ -387,6 +402,12 @@ public class StoryBgController : SceneBaseController<SceneContext>
         mask.gameObject.SetActive(false);
         man.sprite = stopSprite1;
 
+
+        if (null != twoTweener)
+        {
+            twoTweener.Kill();
+            twoTweener = null;
+        }
 
         if (null != threeTweener)
         {
