@@ -104,7 +104,7 @@ public abstract class GuideObject : MonoBehaviour, IGuideObject
 
             DoAction();
 
-            if (GroupVo.GetNextStep(guideRecord.StepId).IsEnd && GroupVo.HasNext())
+            if (GroupVo.GetStep(guideRecord.StepId).IsEnd && GroupVo.HasNext())
             {
                 TriggerNext();
             }

@@ -37,5 +37,6 @@ public class RotateAnimation : MonoBehaviour
     public void StartAnim()
     {
         isCancled = false;
+        lastTime = Time.realtimeSinceStartup;
     }
 }

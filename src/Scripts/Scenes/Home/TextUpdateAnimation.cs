@@ -34,6 +34,8 @@ public class TextUpdateAnimation : MonoBehaviour {
     public void StartEffect(string textToDisplay, System.Action dismissCallback = null){
         words = textToDisplay;
         didDissmissAction = dismissCallback;
+        timer = 0;
+        currentPos = 0;
         isActive = true;
     }
 

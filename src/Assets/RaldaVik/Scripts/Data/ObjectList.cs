@@ -44,7 +44,7 @@ public class ObjectList : MonoSingleton<ObjectList> {
         {
             return null;
         }
-        float sliceLength = 51 / holeSprites.Length;
+        float sliceLength = 51f / holeSprites.Length;
         int index = (int)(GameData.MaxPassedLevel / sliceLength);
         if (index > holeSprites.Length)
         {

@@ -23,6 +23,7 @@ public class GuideHand : MonoBehaviour
 
     public void ShowGuide()
     {
+        StopGuide();
         UnityUtil.SetAlpha(img, 0);
         this.gameObject.SetActive(true);
         MyRectTransform.localScale = 0.8f * Vector3.one;
@@ -50,6 +51,7 @@ public class GuideHand : MonoBehaviour
             this.tweener.Kill();
             this.tweener = null;
         }
+        img.DOKill();
         this.gameObject.SetActive(false);
     }
 

@@ -35,6 +35,7 @@ public class HomeController : SceneBaseController<SceneContext>
 
     private float topPanelHeight;
     private float bottomPanelHeight;
+    private Sequence playButtonSq;
 
     public override void Initialize(SceneContext context)
     {
@@ -103,6 +104,7 @@ public class HomeController : SceneBaseController<SceneContext>
     {
         UnRegisterUIEvents();
         signInReward.Dispose();
+        playButtonSq.Kill();
         base.Dispose();
     }
 
@@ -237,6 +239,7 @@ public class HomeController : SceneBaseController<SceneContext>
 
         var seq = DOTween.Sequence();
         seq.AppendInterval(4).Append(playScaleSq).Join(starSq).SetLoops(-1);
+        playButtonSq = seq;
     }
 
     private void OnApplicationQuit()
