@@ -104,6 +104,21 @@ public class HelperTests
         Assert.True(Shows("LevelClearDialog"));
     }
 
+    [Fact]
+    public void DraggingTheRestAfterAHintWinsTheLevel()
+    {
+        Level(6);   // TREE, the T given as the level's hint
+        int slot = 1;
+        foreach (var c in "REE")
+        {
+            Boxes().First(b => b.gameObject.activeSelf && b.LetterInfo.Letter == c).SendMessage("OnCellDragged", slot++);
+            Host.Step(0.3f);
+        }
+        Assert.Equal("TREE", Typed());
+        Host.Step(4f);
+        Assert.True(Shows("LevelClearDialog"));
+    }
+
     // ---------- shuffle ----------
 
     [Fact]

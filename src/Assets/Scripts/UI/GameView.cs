@@ -455,7 +455,7 @@ public class GameView : MonoBehaviour
         seq.AppendCallback(() =>
         {
             operatingZone.OnWordPreviewed(letter, -1);
-            if (inputAnswer.NumLetters == currentLevelVo.LengthOfAnswer)
+            if (inputAnswer.NumLetters + progressInfo.HintLetter.Length == currentLevelVo.LengthOfAnswer)
             {
                 _freeze = true;
                 operatingZone.LetterBoxCloseClicked();
