@@ -61,8 +61,9 @@ public class OperatingZone : MonoBehaviour
         letterBoxes.ForEach(x =>
         {
             x.Dispose();
-            Destroy(x);
+            Destroy(x.gameObject);
         });
+        letterBoxes.Clear();
         letterPositions.Clear();
     }
 
@@ -591,7 +592,7 @@ public class OperatingZone : MonoBehaviour
         }
         if (bombCount == 0) return null;
 
-        string destLetters = unNecessaryLetters.Substring(0, bombCount);
+        string destLetters = unNecessaryLetters.Substring(0, Mathf.Min(bombCount, unNecessaryLetters.Length));
         if (string.IsNullOrEmpty(destLetters))
         {
             return null;
