@@ -43,11 +43,11 @@ public class PreviewLetterCell : MonoBehaviour, ILetterCell {
     /// </summary>
     /// <param name="size">Size.</param>
     public void SetSize(Vector2 size) {
-        MyTransform.sizeDelta = size;
         letterCell.SetSize(size);
 
         var rt = Cursor.GetComponent<RectTransform>();
         rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, rt.anchoredPosition.y * size.y / myTransform.sizeDelta.y);
+        MyTransform.sizeDelta = size;
     }
 
     /// <summary>

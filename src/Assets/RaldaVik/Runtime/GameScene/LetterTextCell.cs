@@ -66,7 +66,7 @@ public class LetterTextCell : MonoBehaviour, ILetterCell {
 
         if (this.LetterInfo != null) {
             letterText.text = this.LetterInfo.Letter.ToString ();
-            letterText.gameObject.SetActive (false);
+            letterText.gameObject.SetActive (true);
         }
 
     }
