@@ -19,7 +19,7 @@ public class Spider : MonoBehaviour, IPointerDownHandler
     private bool OnMove;
     private int state;
 
-    private void Awake()
+    private void OnEnable()
     {
         Reg.EventDispatcher.AddEventListener(AppEventType.NextLevelClick, "Reset", this);
     }
@@ -71,6 +71,8 @@ public class Spider : MonoBehaviour, IPointerDownHandler
 
     private void Reset(AppEvent evt)
     {
+        transform.DOKill();
+        OnMove = false;
         transform.rotation = Quaternion.identity;
         transform.position = moveFromTrans.position;
         state = 0;
