@@ -18,7 +18,7 @@ public class AnswerInfo {
         get {
             if (Letters == null) return null;
             var sb = new StringBuilder();
-            Letters.ForEach(x => sb.Append(x.Letter));
+            Letters.ForEach(x => { if (x != null) sb.Append(x.Letter); });
             return sb.ToString();
         }
     }
