@@ -461,7 +461,7 @@ public class GameHUD : MonoBehaviour {
         float height = Reg.ScreenSize.y;
         hintAnim.transform.localPosition = new Vector3(-width / 2, 0, 0);
         Vector3 endPos = bombButton.transform.position;
-        Vector3 middlePos = hintAnim.transform.position + endPos;
+        Vector3 middlePos = (hintAnim.transform.position + endPos) / 2;
         Vector3 ctrlPos = middlePos + Vector3.up * (height / 350) + Vector3.right * (width / 200);
         Vector3[] points = new Vector3[] {
             hintAnim.transform.position,

@@ -91,7 +91,7 @@ public class BombButton : MonoBehaviour
 
     void OnBombClick(AppEvent evt)
     {
-        if (bl_isFree)
+        if (bl_isFree && CurrencyManager.GetFreeBombCount() > 0)
         {
             SimpleJSON.JSONObject jsonObject = new SimpleJSON.JSONObject();
             jsonObject.Add("level_name", GameData.GetLevelName(GameData.CurrentLevel));
@@ -146,7 +146,7 @@ public class BombButton : MonoBehaviour
 
     public void ForceAddBomb(int count = 1)
     {
-        CurrencyManager.AddFreeBomb(1);
+        CurrencyManager.AddFreeBomb(count);
 
         int freeCount = CurrencyManager.GetFreeBombCount();
 
