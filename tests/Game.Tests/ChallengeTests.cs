@@ -80,6 +80,13 @@ public class ChallengeTests
         Assert.Contains("missionText \"2/3\"", Host.Screen());
         Win("BLUE", 6);
         Assert.Contains("missionText \"3/3\"", Host.Screen());
+        Tap("GRE");                                                // N dragged past the empty fourth cell
+        Box('N').SendMessage("OnCellDragged", 4);
+        Host.Step(0.5f);
+        Assert.True(Host.Click("SubmitButton"));
+        Host.Step(0.5f);
+        Assert.True(Shows("Clue"));
+        Host.Step(3f);
         Win("GREEN", 10);
         Assert.True(Shows("ChallengeRewardDialog"), Host.Screen());
 

@@ -89,6 +89,23 @@ public class SideStoryTests
     }
 
     [Fact]
+    public void FreeBombGroup_ABombClickAfterTheFreeBombLeavesTheRechargeRunning()
+    {
+        Fresh.Profile();
+        AndroidPhone.Answer("getFrozenAndBoomTestGroup", 3);
+        PlayerPrefs.SetInt("us_launch_count", 1);
+        PlayerPrefs.SetInt("max_passed_level", 11);
+        PlayerPrefs.Save();
+        NewRun();
+        OpenSideStory();
+        Assert.True(Until(() => AtLevel(1)), Host.Screen());
+        var fill = GameObject.Find("freeBombProgress").GetComponent<UnityEngine.UI.Image>();
+
+        for (int i = 0; i < 2; i++) { Assert.True(Host.Click("bombButton")); Host.Step(5f); }   // the free bomb, then diamonds
+        Assert.True(fill.fillAmount > 0.3f, fill.fillAmount.ToString());
+    }
+
+    [Fact]
     public void SixthLevelEndsInTheCorridorAndEndDialogsAndContinueReturnsToTheGame()
     {
         Home(6);
