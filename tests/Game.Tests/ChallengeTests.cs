@@ -4,7 +4,7 @@ using Xunit;
 using static Fresh;
 
 /// <summary>
-/// Issue 8: the daily challenge (scene "DailyChallenge"), three levels a day with submit and coloured clues,
+/// The daily challenge (scene "DailyChallenge"), three levels a day with submit and coloured clues,
 /// then the rules of ChallengeGameData's day and level progression.
 /// </summary>
 public class ChallengeTests

@@ -5,7 +5,7 @@ using Xunit;
 using static Fresh;
 
 /// <summary>
-/// Issue 10: the tutorial guides through the real scenes (Home prelude, level 1, bomb), then the step rules.
+/// The tutorial guides through the real scenes (Home prelude, level 1, bomb), then the step rules.
 /// </summary>
 public class GuideTests
 {

@@ -5,7 +5,7 @@ using Xunit;
 using static Fresh;
 
 /// <summary>
-/// Issue 6: the level helpers through the real "Main" scene: bomb, hint, shuffle, frozen letters, lucky spin,
+/// The level helpers through the real "Main" scene: bomb, hint, shuffle, frozen letters, lucky spin,
 /// free coins by video.
 /// </summary>
 public class HelperTests

@@ -5,7 +5,7 @@ using Xunit;
 using static Fresh;
 
 /// <summary>
-/// Issue 5: a story level through the real "Main" scene: letters, answer, undo, wrong and illegal words, win,
+/// A story level through the real "Main" scene: letters, answer, undo, wrong and illegal words, win,
 /// level clear, next level, extra words.
 /// </summary>
 public class LevelTests

@@ -6,7 +6,7 @@ using Xunit;
 using static Fresh;
 
 /// <summary>
-/// Issue 11: the menus and their dialogs (settings, level list, rate us, gift code, quit), through the real scenes.
+/// The menus and their dialogs (settings, level list, rate us, gift code, quit), through the real scenes.
 /// </summary>
 public class MenuTests
 {

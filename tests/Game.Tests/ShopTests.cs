@@ -5,7 +5,7 @@ using Xunit;
 using static Fresh;
 
 /// <summary>
-/// Issue 12: the shop (packs bought through the phone, the free video item), the daily sign-in and the spin reward.
+/// The shop (packs bought through the phone, the free video item), the daily sign-in and the spin reward.
 /// </summary>
 public class ShopTests
 {

@@ -4,7 +4,7 @@ using Xunit;
 using static Fresh;
 
 /// <summary>
-/// Issue 9: the side story (scene "SideStory"), six levels with their dramas, opened from Home's challenge
+/// The side story (scene "SideStory"), six levels with their dramas, opened from Home's challenge
 /// entrance (side-story button, level 10 passed) or from PromptUnlockDialog; progress kept across runs.
 /// </summary>
 public class SideStoryTests

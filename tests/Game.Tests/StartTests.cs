@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4: the start. Splash, the opening story on the first launch, Home; later launches go straight to Home.
+/// The start. Splash, the opening story on the first launch, Home; later launches go straight to Home.
 /// </summary>
 public class StartTests
 {
