@@ -76,11 +76,10 @@ public class HomeController : SceneBaseController<SceneContext>
         {
             if (Reg.PlatformAPI.IsShowWelcomReward())
             {
-                DialogType dialogType = DialogType.FreeCoinsClamDialog;
                 FreeCoinsClamDialogContext info = new FreeCoinsClamDialogContext();
                 info.coins = 200;
                 info.type = FreeCoinsType.Welcomback;
-                DialogManager.ShowDialog(dialogType, info, DialogShowOption.STACK);
+                DialogManager.ShowDialog(DialogType.FreeCoinsClamDialog, info, DialogShowOption.STACK);
 
                 Reg.isWelcomRewardClaimed = true;
             }
