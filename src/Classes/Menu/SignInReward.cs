@@ -49,9 +49,9 @@ public class SignInReward : MonoBehaviour
     private string inputMail = string.Empty;
     private Sequence tweener;
     private float scale = 1f;
-    private string showStr1 = "Don't miss our Word Story phone shell. Keeping login for two weeks would get this gift!";
-    private string showStr2 = "You got the chance to receive the iPhone shell designed by Word Story! Please enter your email address and we will contact to send you the gift.";
-    private string showStr3 = "We will contact you to send the Word Story iPhone shell.Remember to check your email:";
+    private string keepLoginStr = "Don't miss our Word Story phone shell. Keeping login for two weeks would get this gift!";
+    private string enterMailStr = "You got the chance to receive the iPhone shell designed by Word Story! Please enter your email address and we will contact to send you the gift.";
+    private string mailEnteredStr = "We will contact you to send the Word Story iPhone shell.Remember to check your email:";
     private string mailName = string.Empty;
 
     public void Init()
@@ -71,18 +71,18 @@ public class SignInReward : MonoBehaviour
             titleText.text = "CONGRATULATION";
             if (isEnterMail)
             {
-                showText.text = string.Format("{0}\n{1}", showStr3, mailName);
+                showText.text = string.Format("{0}\n{1}", mailEnteredStr, mailName);
             }
             else
             {
-                showText.text = showStr2;
+                showText.text = enterMailStr;
             }
         }
         else
         {
             showProgressText.text = string.Format("{0} / 14", signInCount);
             titleText.text = "MERRY\nCHRISTMAS";
-            showText.text = showStr1;
+            showText.text = keepLoginStr;
         }
         Reg.EventDispatcher.AddEventListener(AppEventType.ChangeSignInProgress, "ChangeSignInProgress", this);
         submitbutton.onClick.AddListener(OnSubmitClicked);
@@ -121,7 +121,7 @@ public class SignInReward : MonoBehaviour
         CPlayerPrefs.SetBool("is_enter_mail", true);
         CPlayerPrefs.Save();
         isEnterMail = CPlayerPrefs.GetBool("is_enter_mail", false);
-        showText.text = string.Format("{0}\n{1}", showStr3, inputMail);
+        showText.text = string.Format("{0}\n{1}", mailEnteredStr, inputMail);
         signInBg.rectTransform.sizeDelta = new Vector3(1080,788);
         giftImage.rectTransform.DOAnchorPosY(132,0f);
         showText.rectTransform.sizeDelta = new Vector2(700,showText.rectTransform.sizeDelta.y);
