@@ -499,10 +499,10 @@ public class WordPreviewer : MonoBehaviour
 
         tweener.AppendCallback(() =>
         {
-            flash.Play(((RectTransform) letterCells[0].gameObject.GetComponent<RectTransform>()).anchoredPosition + Vector2.left *cellSize/2,
-                ((RectTransform) letterCells[letterCells.Count-1].gameObject.GetComponent<RectTransform>()).anchoredPosition+Vector2.right*cellSize/2
+            flash.Play(letterCells[0].gameObject.GetComponent<RectTransform>().anchoredPosition + Vector2.left *cellSize/2,
+                letterCells[letterCells.Count-1].gameObject.GetComponent<RectTransform>().anchoredPosition+Vector2.right*cellSize/2
                 ,
-                ((RectTransform) letterCells[0].GetComponent<RectTransform>()).sizeDelta.y, 0);
+                letterCells[0].GetComponent<RectTransform>().sizeDelta.y, 0);
         });
         tweener.AppendInterval(1f);
         

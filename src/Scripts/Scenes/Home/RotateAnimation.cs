@@ -25,7 +25,7 @@ public class RotateAnimation : MonoBehaviour
 
         float tickTime = Time.realtimeSinceStartup - lastTime;
 
-        transform.Rotate(transform.forward * (float)(tickTime * speed));
+        transform.Rotate(transform.forward * (tickTime * speed));
         lastTime = Time.realtimeSinceStartup;
     }
 
