@@ -424,17 +424,17 @@ public class WordPreviewer : MonoBehaviour
         for (int i = 0; i < letterCells.Count; i++)
         {
             var cell = letterCells[i];
-            var temp = DOTween.Sequence();
-            temp.Append(cell.MyTransform.DOScale(1.1f, 0.2f));
+            var cellSequence = DOTween.Sequence();
+            cellSequence.Append(cell.MyTransform.DOScale(1.1f, 0.2f));
             if (!isChallengeMode)
             {
-                temp.AppendCallback(() => { cell.SetLetter(CopyFromLetterInfo(cell.LetterInfo, ColorState.GRAY), false); });
+                cellSequence.AppendCallback(() => { cell.SetLetter(CopyFromLetterInfo(cell.LetterInfo, ColorState.GRAY), false); });
             }
-            temp.Append(cell.MyTransform.DOScale(1f, 0.2f));
+            cellSequence.Append(cell.MyTransform.DOScale(1f, 0.2f));
             float posY = cell.MyTransform.anchoredPosition.y;
-            temp.Append(cell.MyTransform.DOAnchorPosY(posY + 16f, 0.2f));
-            temp.Append(cell.MyTransform.DOAnchorPosY(0, 0.1f));
-            tweener.Join(temp);
+            cellSequence.Append(cell.MyTransform.DOAnchorPosY(posY + 16f, 0.2f));
+            cellSequence.Append(cell.MyTransform.DOAnchorPosY(0, 0.1f));
+            tweener.Join(cellSequence);
         }
 
         tweener.OnComplete(() =>
@@ -454,18 +454,18 @@ public class WordPreviewer : MonoBehaviour
         for (int i = 0; i < letterCells.Count; i++)
         {
             var cell = letterCells[i];
-            var temp = DOTween.Sequence();
-            temp.Append(cell.MyTransform.DOScale(1.1f, 0.2f));
+            var cellSequence = DOTween.Sequence();
+            cellSequence.Append(cell.MyTransform.DOScale(1.1f, 0.2f));
             if(!isChallengeMode)
             {
-                temp.AppendCallback(() => { cell.SetLetter(CopyFromLetterInfo(cell.LetterInfo, ColorState.YELLOW), false); });
+                cellSequence.AppendCallback(() => { cell.SetLetter(CopyFromLetterInfo(cell.LetterInfo, ColorState.YELLOW), false); });
             }
-            temp.Append(cell.MyTransform.DOScale(1f, 0.2f));
+            cellSequence.Append(cell.MyTransform.DOScale(1f, 0.2f));
             float posY = cell.MyTransform.anchoredPosition.y;
-            temp.AppendInterval(0.5f);
-            temp.Append(cell.MyTransform.DOAnchorPosY(posY + 16f, 0.2f));
-            temp.Append(cell.MyTransform.DOAnchorPosY(0, 0.1f));
-            tweener.Join(temp);
+            cellSequence.AppendInterval(0.5f);
+            cellSequence.Append(cell.MyTransform.DOAnchorPosY(posY + 16f, 0.2f));
+            cellSequence.Append(cell.MyTransform.DOAnchorPosY(0, 0.1f));
+            tweener.Join(cellSequence);
         }
 
         tweener.OnComplete(() =>
