@@ -118,8 +118,8 @@ public class GameData {
     }
 
     public static bool ContainsWord(string word) {
-        var num = word.Length;
-        return wordListDict.ContainsKey(num) && wordListDict[num].Words.Contains(word);
+        var length = word.Length;
+        return wordListDict.ContainsKey(length) && wordListDict[length].Words.Contains(word);
     }
 
     public static void Win(int level) {
