@@ -188,14 +188,14 @@ public class OperatingZone : MonoBehaviour
     private void ShowBoxes()
     {
         tweener = DOTween.Sequence();
-        foreach (var l in letterBoxes)
+        foreach (var box in letterBoxes)
         {
-            l.CanvasGroup.alpha = 0;
-            l.myRectTransform.localScale = Vector3.forward;
+            box.CanvasGroup.alpha = 0;
+            box.myRectTransform.localScale = Vector3.forward;
 
             var tmp_tweener = DOTween.Sequence();
-            tmp_tweener.Append(l.myRectTransform.DOScale(1, 0.5f));
-            tmp_tweener.Join(l.CanvasGroup.DOFade(1, 0.4f));
+            tmp_tweener.Append(box.myRectTransform.DOScale(1, 0.5f));
+            tmp_tweener.Join(box.CanvasGroup.DOFade(1, 0.4f));
 
             tweener.Join(tmp_tweener);
         }
@@ -552,18 +552,18 @@ public class OperatingZone : MonoBehaviour
 
     public int GetCorrectLettersCount(string inputLetters = "")
     {
-        int rt = 0;
+        int count = 0;
         foreach (LetterBox box in letterBoxes)
         {
             if (box.LetterInfo.state == ColorState.BLUE || box.LetterInfo.state == ColorState.YELLOW)
             {
                 if (!inputLetters.Contains(box.LetterInfo.Letter))
                 {
-                    rt++;
+                    count++;
                 }
             }
         }
-        return rt;
+        return count;
     }
 
     public List<LetterBox> GetBombDestinationLetterBoxs()
