@@ -15,14 +15,14 @@ public class ScreenAdjustor : MonoBehaviour
     private void Awake()
     {
         float width = Reg.ScreenSize.x - horizontalPadding * 2f;
-        float s = width / preferredWidth;
-        if(s >= 1)
+        float scale = width / preferredWidth;
+        if(scale >= 1)
         {
             ScaleValue = 1f;
         }
         else
         {
-            ScaleValue = s;
+            ScaleValue = scale;
             var rectTrans = GetComponent<RectTransform>();
             rectTrans.localScale = new Vector3(ScaleValue, ScaleValue, 1f);
         }
