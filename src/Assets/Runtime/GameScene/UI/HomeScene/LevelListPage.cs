@@ -7,7 +7,7 @@ public class LevelListPage : MonoBehaviour
 
     [SerializeField]
     private LevelListItem levelListItem;
-    private bool isFirstOpen;
+    private bool isFilled;
     private int levelIndex;
 
     private readonly int countPerPage = 12;
@@ -17,7 +17,7 @@ public class LevelListPage : MonoBehaviour
 
     public void Init()
     {
-        if (!isFirstOpen)
+        if (!isFilled)
         {
             int currentIndex = levelIndex * countPerPage + 1;
             int totalCount = GameData.GetLevelsCount();
@@ -35,7 +35,7 @@ public class LevelListPage : MonoBehaviour
                 }
             }
 
-            isFirstOpen = true;
+            isFilled = true;
         }
     }
 
