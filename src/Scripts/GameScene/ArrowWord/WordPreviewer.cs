@@ -424,17 +424,17 @@ public class WordPreviewer : MonoBehaviour
         for (int i = 0; i < letterCells.Count; i++)
         {
             var cell = letterCells[i];
-            var temp = DOTween.Sequence();
-            temp.Append(cell.MyTransform.DOScale(1.1f, 0.2f));
+            var cellSequence = DOTween.Sequence();
+            cellSequence.Append(cell.MyTransform.DOScale(1.1f, 0.2f));
             if (!isChallengeMode)
             {
-                temp.AppendCallback(() => { cell.SetLetter(CopyFromLetterInfo(cell.LetterInfo, ColorState.GRAY), false); });
+                cellSequence.AppendCallback(() => { cell.SetLetter(CopyFromLetterInfo(cell.LetterInfo, ColorState.GRAY), false); });
             }
-            temp.Append(cell.MyTransform.DOScale(1f, 0.2f));
+            cellSequence.Append(cell.MyTransform.DOScale(1f, 0.2f));
             float posY = cell.MyTransform.anchoredPosition.y;
-            temp.Append(cell.MyTransform.DOAnchorPosY(posY + 16f, 0.2f));
-            temp.Append(cell.MyTransform.DOAnchorPosY(0, 0.1f));
-            tweener.Join(temp);
+            cellSequence.Append(cell.MyTransform.DOAnchorPosY(posY + 16f, 0.2f));
+            cellSequence.Append(cell.MyTransform.DOAnchorPosY(0, 0.1f));
+            tweener.Join(cellSequence);
         }
 
         tweener.OnComplete(() =>
@@ -454,18 +454,18 @@ public class WordPreviewer : MonoBehaviour
         for (int i = 0; i < letterCells.Count; i++)
         {
             var cell = letterCells[i];
-            var temp = DOTween.Sequence();
-            temp.Append(cell.MyTransform.DOScale(1.1f, 0.2f));
+            var cellSequence = DOTween.Sequence();
+            cellSequence.Append(cell.MyTransform.DOScale(1.1f, 0.2f));
             if(!isChallengeMode)
             {
-                temp.AppendCallback(() => { cell.SetLetter(CopyFromLetterInfo(cell.LetterInfo, ColorState.YELLOW), false); });
+                cellSequence.AppendCallback(() => { cell.SetLetter(CopyFromLetterInfo(cell.LetterInfo, ColorState.YELLOW), false); });
             }
-            temp.Append(cell.MyTransform.DOScale(1f, 0.2f));
+            cellSequence.Append(cell.MyTransform.DOScale(1f, 0.2f));
             float posY = cell.MyTransform.anchoredPosition.y;
-            temp.AppendInterval(0.5f);
-            temp.Append(cell.MyTransform.DOAnchorPosY(posY + 16f, 0.2f));
-            temp.Append(cell.MyTransform.DOAnchorPosY(0, 0.1f));
-            tweener.Join(temp);
+            cellSequence.AppendInterval(0.5f);
+            cellSequence.Append(cell.MyTransform.DOAnchorPosY(posY + 16f, 0.2f));
+            cellSequence.Append(cell.MyTransform.DOAnchorPosY(0, 0.1f));
+            tweener.Join(cellSequence);
         }
 
         tweener.OnComplete(() =>
@@ -499,10 +499,10 @@ public class WordPreviewer : MonoBehaviour
 
         tweener.AppendCallback(() =>
         {
-            flash.Play(((RectTransform) letterCells[0].gameObject.GetComponent<RectTransform>()).anchoredPosition + Vector2.left *cellSize/2,
-                ((RectTransform) letterCells[letterCells.Count-1].gameObject.GetComponent<RectTransform>()).anchoredPosition+Vector2.right*cellSize/2
+            flash.Play(letterCells[0].gameObject.GetComponent<RectTransform>().anchoredPosition + Vector2.left *cellSize/2,
+                letterCells[letterCells.Count-1].gameObject.GetComponent<RectTransform>().anchoredPosition+Vector2.right*cellSize/2
                 ,
-                ((RectTransform) letterCells[0].GetComponent<RectTransform>()).sizeDelta.y, 0);
+                letterCells[0].GetComponent<RectTransform>().sizeDelta.y, 0);
         });
         tweener.AppendInterval(1f);
         
