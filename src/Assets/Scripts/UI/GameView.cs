@@ -290,7 +290,7 @@ public class GameView : MonoBehaviour
 
         if (UserStrategy.ShouldLoadInterstialAd(currentLevelOrder))
         {
-            AppInterstialAd.LoadAd(2);
+            AppInterstialAd.LoadAd(AppInterstialAd.Placement.LevelClearInterstial);
         }
     }
 
@@ -1178,7 +1178,7 @@ public class GameView : MonoBehaviour
 
     private void PreLoadFloatVideoAds()
     {
-        if (!UserStrategy.ShouldShowInterstialAd(GameData.CurrentLevel) || !AppInterstialAd.isAdLoadedWhenShow(2))
+        if (!UserStrategy.ShouldShowInterstialAd(GameData.CurrentLevel) || !AppInterstialAd.isAdLoadedWhenShow(AppInterstialAd.Placement.LevelClearInterstial))
         {
             GameObject obj = FloatVideoAd.createObject(gameObject);
             if (obj)
