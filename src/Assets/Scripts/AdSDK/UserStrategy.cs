@@ -225,7 +225,7 @@ public class UserStrategy
 
     private static List<AdMultipleInfo> GetInterstialTimesMultiple()
     {
-        JSONNode interstialTrigger = ConfigController.GetTrigger("interstial") as JSONNode;
+        JSONNode interstialTrigger = ConfigController.GetTrigger("interstial");
         if (interstialTrigger != null)
         {
             List<AdMultipleInfo> list = new List<AdMultipleInfo>();

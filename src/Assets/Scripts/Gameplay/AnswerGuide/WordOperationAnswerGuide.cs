@@ -133,7 +133,7 @@ public class WordOperationAnswerGuide : MonoBehaviour
                 var cell         = letterCells[i];
                 var letterString = boxesAnswer[i].LetterInfo.Letter.ToString();
                 var letterInfo = cell.LetterInfo != null ? cell.LetterInfo.Letter.ToString() : string.Empty;
-                var isInfoEmpty  = string.IsNullOrEmpty(letterInfo.ToString());
+                var isInfoEmpty  = string.IsNullOrEmpty(letterInfo);
 
                 if (isInfoEmpty == false && letterInfo.Equals(letterString))
                     continue;
