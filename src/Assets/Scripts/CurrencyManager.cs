@@ -52,8 +52,7 @@ public class CurrencyManager
     }
 
     public static int GetFreeBombCount() {
-        int count = GetFreeCount();
-        return count;
+        return GetFreeCount();
     }
 
     public static void SubFreeBomb() 

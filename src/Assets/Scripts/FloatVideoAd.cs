@@ -39,8 +39,7 @@ public class FloatVideoAd : MonoBehaviour
             GameObject prefab = Resources.Load<GameObject>("Prefabs/Ads/FloatVideoAd");
             if (prefab != null)
             {
-                GameObject go = Object.Instantiate(prefab);
-                return go;
+                return Object.Instantiate(prefab);
             }
         }
         return null;

@@ -117,8 +117,7 @@ public class UserStrategy
         if (ConfigController.GetTrigger("levelReward") != null)
         {
             var levelReward = ConfigController.GetTrigger("levelReward");
-            var clear_resouce = levelReward != null ? levelReward["watch_ad_bonus"].AsInt : 25;
-            return clear_resouce;
+            return levelReward != null ? levelReward["watch_ad_bonus"].AsInt : 25;
         }
         else
         {
@@ -140,8 +139,7 @@ public class UserStrategy
         if (ConfigController.GetTrigger("chapter") != null)
         {
             var chapter = ConfigController.GetTrigger("chapter");
-            var clear_reward = chapter != null ? chapter["clear_reward"].AsInt : 16;
-            return clear_reward;
+            return chapter != null ? chapter["clear_reward"].AsInt : 16;
         }
         else
         {
@@ -154,8 +152,7 @@ public class UserStrategy
         if (ConfigController.GetTrigger("levelReward") != null)
         {
             var levelReward = ConfigController.GetTrigger("levelReward");
-            var chapter_multiple = levelReward != null ? levelReward["chapter_multiple"].AsInt : 3;
-            return chapter_multiple;
+            return levelReward != null ? levelReward["chapter_multiple"].AsInt : 3;
         }
         else
         {

@@ -1166,7 +1166,6 @@ public class GameView : MonoBehaviour
         if (isFreeCoinRewarded)
         {
             isFreeCoinRewarded = false;
-            DialogContext context = new DialogContext("game");
             FreeCoinsClamDialogContext contextDialog = new FreeCoinsClamDialogContext();
             contextDialog.coins = MonoSingleton<FreeCoinRewardUtil>.Instance.GetRewardNum();
             contextDialog.type = FreeCoinsType.VideoReward;

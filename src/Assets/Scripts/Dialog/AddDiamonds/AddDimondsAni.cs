@@ -51,8 +51,7 @@ public class AddDimondsAni : MonoBehaviour {
     private Vector3 RandomInitPos(int count) {
         float Radius = InitRadius * count / InitCount;
         Radius = Radius > InitRadius ? InitRadius : Radius;
-        Vector3 center = new Vector3(Random.Range(-Radius, Radius), Random.Range(-Radius, Radius), 0);
-        return center;
+        return new Vector3(Random.Range(-Radius, Radius), Random.Range(-Radius, Radius), 0);
     }
 
     public void AddDiamond() {

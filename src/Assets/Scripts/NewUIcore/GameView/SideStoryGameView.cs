@@ -169,7 +169,6 @@ public class SideStoryGameView : MonoBehaviour
         if (isFreeCoinRewarded)
         {
             isFreeCoinRewarded = false;
-            DialogContext context = new DialogContext("game");
             DialogManager.ShowDialog(DialogType.FreeCoinsClamDialog,
                new FreeCoinsClamDialogContext { coins = MonoSingleton<FreeCoinRewardUtil>.Instance.GetRewardNum(),
                                                 type = FreeCoinsType.VideoReward }, DialogShowOption.STACK);
