@@ -218,25 +218,25 @@ public class SideStoryGameView : MonoBehaviour
             if (s1.Count(c => c == letter) < s2.Count(c => c == letter))
                 continue;
 
-            List<int> s1Index = Enumerable.Range(0, s1.Count()).Where(k => s1[k] == letter).ToList();
-            List<int> s2Index = Enumerable.Range(0, s1.Count()).Where(k => s2[k] == letter).ToList();
-            List<int> blueIndex = s2Index.Except(s2Index.Except(s1Index)).ToList();
+            List<int> userIndexes = Enumerable.Range(0, s1.Count()).Where(k => s1[k] == letter).ToList();
+            List<int> correctIndexes = Enumerable.Range(0, s1.Count()).Where(k => s2[k] == letter).ToList();
+            List<int> blueIndex = correctIndexes.Except(correctIndexes.Except(userIndexes)).ToList();
             foreach (var blue in blueIndex)
             {
                 result.PutCharState(blue, ColorState.BLUE);
             }
-            int yellowCount = s2Index.Count() - blueIndex.Count();
-            var rest = s1Index.Except(s2Index);
-            foreach (var blue in rest)
+            int yellowCount = correctIndexes.Count() - blueIndex.Count();
+            var rest = userIndexes.Except(correctIndexes);
+            foreach (var index in rest)
             {
                 if (yellowCount > 0)
                 {
-                    result.PutCharState(blue, ColorState.YELLOW);
+                    result.PutCharState(index, ColorState.YELLOW);
                     yellowCount--;
                 }
                 else
                 {
-                    result.PutCharState(blue, ColorState.GRAY);
+                    result.PutCharState(index, ColorState.GRAY);
                 }
             }
             letterRecord.Add(letter);
