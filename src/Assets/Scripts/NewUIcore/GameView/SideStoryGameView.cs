@@ -209,17 +209,15 @@ public class SideStoryGameView : MonoBehaviour
 
     private void CheckUserAnswerChar(string userAnswer, string correctAnswer, UserAnswerState result)
     {
-        string s1 = userAnswer;
-        string s2 = correctAnswer;
-        var matchLetter = s1.GroupBy(x => x).Where(c => c.Count() > 1).Select(y => y.Key).ToList();
+        var matchLetter = userAnswer.GroupBy(x => x).Where(c => c.Count() > 1).Select(y => y.Key).ToList();
         List<char> letterRecord = new List<char>();
         foreach (var letter in matchLetter)
         {
-            if (s1.Count(c => c == letter) < s2.Count(c => c == letter))
+            if (userAnswer.Count(c => c == letter) < correctAnswer.Count(c => c == letter))
                 continue;
 
-            List<int> userIndexes = Enumerable.Range(0, s1.Count()).Where(k => s1[k] == letter).ToList();
-            List<int> correctIndexes = Enumerable.Range(0, s1.Count()).Where(k => s2[k] == letter).ToList();
+            List<int> userIndexes = Enumerable.Range(0, userAnswer.Count()).Where(k => userAnswer[k] == letter).ToList();
+            List<int> correctIndexes = Enumerable.Range(0, userAnswer.Count()).Where(k => correctAnswer[k] == letter).ToList();
             List<int> blueIndex = correctIndexes.Except(correctIndexes.Except(userIndexes)).ToList();
             foreach (var blue in blueIndex)
             {
@@ -243,29 +241,29 @@ public class SideStoryGameView : MonoBehaviour
         }
 
         string gray = string.Empty;
-        for (int i = 0; i < s1.Length; i++)
+        for (int i = 0; i < userAnswer.Length; i++)
         {
-            if (letterRecord.Contains(s1[i]))
+            if (letterRecord.Contains(userAnswer[i]))
             {
-                if(!s2.Contains(s1[i]))
+                if(!correctAnswer.Contains(userAnswer[i]))
                 {
-                    gray += s1[i];
+                    gray += userAnswer[i];
                 }
             }
             else
             {
-                if (s1[i] == s2[i])
+                if (userAnswer[i] == correctAnswer[i])
                 {
                     result.PutCharState(i, ColorState.BLUE);
                 }
-                else if (s2.Contains(s1[i].ToString()))
+                else if (correctAnswer.Contains(userAnswer[i].ToString()))
                 {
                     result.PutCharState(i, ColorState.YELLOW);
                 }
                 else
                 {
                     result.PutCharState(i, ColorState.GRAY);
-                    gray += s1[i];
+                    gray += userAnswer[i];
                 }
             }
         }
