@@ -459,37 +459,37 @@ public class SideStoryGameView : MonoBehaviour
 
     private void OnBombClicked(AppEvent evt)
     {
-        string s = operatingZone.GetAllUselessletter();
-        if (string.IsNullOrEmpty(s))
+        string uselessLetters = operatingZone.GetAllUselessletter();
+        if (string.IsNullOrEmpty(uselessLetters))
         {
             OnHintClick(true);
             return;
         }
         SoundHelper.Button();
-        int num;
+        int count;
         switch(progressInfo.useBombCount)
         {
             case 0:
-                if(s.Length > 2)
+                if(uselessLetters.Length > 2)
                 {
-                    num = s.Length - 2;
+                    count = uselessLetters.Length - 2;
                 }
                 else
                 {
-                    num = 1;
+                    count = 1;
                 }
                 break;
 
             default:
-                num = 1;
+                count = 1;
                 break;
         }
 
-        string result = s.Substring(0, num);
-        var resultBool = CurrencyManager.GetFreeBombCount() > 0;
-        if (resultBool)
+        string bombLetters = uselessLetters.Substring(0, count);
+        var hasFreeBomb = CurrencyManager.GetFreeBombCount() > 0;
+        if (hasFreeBomb)
         {
-            operatingZone.SetUserlessLetters(result, true);
+            operatingZone.SetUserlessLetters(bombLetters, true);
             CurrencyManager.SubFreeBomb();
             progressInfo.useBombCount++;
             GameData.SaveSideProgress();
@@ -499,7 +499,7 @@ public class SideStoryGameView : MonoBehaviour
         }
         else if (CurrencyManager.DiamondCount >= 60)
         {
-            operatingZone.SetUserlessLetters(result, true);
+            operatingZone.SetUserlessLetters(bombLetters, true);
             CurrencyManager.SubDiamond(60);
             progressInfo.useBombCount++;
             GameData.SaveSideProgress();
@@ -524,13 +524,13 @@ public class SideStoryGameView : MonoBehaviour
             return;
         }
         SoundHelper.Button();
-        bool result = false;
+        bool hasFreeBomb = false;
         if(isBomb)
         {
-            result = CurrencyManager.GetFreeBombCount() > 0;
+            hasFreeBomb = CurrencyManager.GetFreeBombCount() > 0;
         }
 
-        if(result)
+        if(hasFreeBomb)
         {
             DisplayHint(isBomb);
             CurrencyManager.SubFreeBomb();
@@ -632,13 +632,13 @@ public class SideStoryGameView : MonoBehaviour
 
     private void UseFreeBomb(AppEvent evt)
     {
-        string s = operatingZone.GetAllUselessletter();
-        if (string.IsNullOrEmpty(s))
+        string uselessLetters = operatingZone.GetAllUselessletter();
+        if (string.IsNullOrEmpty(uselessLetters))
         {
             return;
         }
-        int num = progressInfo.useBombCount == 0 && s.Length > 2 ? s.Length - 2 : 1;
-        operatingZone.SetUserlessLetters(s.Substring(0, num), true);
+        int count = progressInfo.useBombCount == 0 && uselessLetters.Length > 2 ? uselessLetters.Length - 2 : 1;
+        operatingZone.SetUserlessLetters(uselessLetters.Substring(0, count), true);
         GameData.SaveSideProgress();
     }
 }
