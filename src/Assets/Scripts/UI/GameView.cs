@@ -340,11 +340,11 @@ public class GameView : MonoBehaviour
 
     private void CheckUserAnswerChar(string userAnswer, string correctAnswer, UserAnswerState result)
     {
-        var dic = userAnswer.GroupBy(x => x).Where(c => c.Count() > 1).Select(y => y.Key).ToList();
+        var repeatedLetters = userAnswer.GroupBy(x => x).Where(c => c.Count() > 1).Select(y => y.Key).ToList();
         
         var duplicateCharresult = new List<char>();
         
-        foreach (var letter in dic)
+        foreach (var letter in repeatedLetters)
         {
             var count4useranswer = userAnswer.Count(c => c == letter);
             var count4correctanswer = correctAnswer.Count(c => c == letter);
@@ -361,13 +361,13 @@ public class GameView : MonoBehaviour
             {
                 result.PutCharState(i, ColorState.BLUE);
             }
-            var bluecount = correctcharindexs.Count() - bluecharindexs.Count();
+            var yellowCount = correctcharindexs.Count() - bluecharindexs.Count();
             foreach (var i in usercharindexs.Except(correctcharindexs))
             {
-                if (bluecount > 0)
+                if (yellowCount > 0)
                 {
                     result.PutCharState(i, ColorState.YELLOW);
-                    bluecount--;
+                    yellowCount--;
                 }
                 else
                 {
@@ -765,11 +765,11 @@ public class GameView : MonoBehaviour
         int fromNum = 3;
         int toNum = 5;
 
-        int num = Random.Range(fromNum, toNum);//[3,4]
+        int illegalLimit = Random.Range(fromNum, toNum);//[3,4]
         string sceneName = SceneManager.GetActiveScene().name;
 
         if (UserStrategy.IsLevelTestBGroup() 
-            && currentLevelIllegalNum >= num)
+            && currentLevelIllegalNum >= illegalLimit)
         {
             if (sceneName == "Synopsis" || sceneName == "Main")
             {
