@@ -33,30 +33,30 @@ public class VideoController
         Init(AppHintRewardAd.ObjectUpgrade, AppEventType.ObjectUpgradeLoaded, AppEventType.ObjectUpgradeRewarded, AppEventType.ObjectUpgradeClosed, AppEventType.ObjectUpgradeClicked);
 	}
 
-	public bool TryLookVideo(string sou)
+	public bool TryLookVideo(string source)
 	{
         bool ret = false;
-        if (IsLoaded(sou))
+        if (IsLoaded(source))
         {
             ret = true;
-            GetVideoInstance(sou).ShowAd();
+            GetVideoInstance(source).ShowAd();
         }
 		return ret;
 	}
 
-	public bool IsLoaded(string sou)
+	public bool IsLoaded(string source)
 	{
 		bool isLoaded = false;
-        AppHintRewardAd v = GetVideoInstance(sou);
-        if (v != null)
+        AppHintRewardAd ad = GetVideoInstance(source);
+        if (ad != null)
 		{
-            isLoaded = v.IsLoadedWhenShow();
+            isLoaded = ad.IsLoadedWhenShow();
 		}
 		return isLoaded;
 	}
 
-	AppHintRewardAd GetVideoInstance(string sou){
-		switch (sou) {
+	AppHintRewardAd GetVideoInstance(string source){
+		switch (source) {
 		case freehint:
 			return AppHintRewardAd.FreeHint;
 		case levelClear:
@@ -90,32 +90,32 @@ public class VideoController
         Destroy(AppHintRewardAd.WelBack);
 	}
 
-	void Init(AppHintRewardAd obj, AppEventType video_loaded,AppEventType video_rewarded,
+	void Init(AppHintRewardAd ad, AppEventType video_loaded,AppEventType video_rewarded,
 		AppEventType video_closed, AppEventType video_clicked)
 	{
-		obj.OnVideoLoaded = () =>
+		ad.OnVideoLoaded = () =>
         {
             Reg.EventDispatcher.DispatchEvent(video_loaded);
         };
-		obj.OnVideoRewarded = () =>
+		ad.OnVideoRewarded = () =>
         {
             Reg.EventDispatcher.DispatchEvent(video_rewarded);
         };
-		obj.OnVideoClosed = () =>
+		ad.OnVideoClosed = () =>
         {
             Reg.EventDispatcher.DispatchEvent(video_closed);
         };
-		obj.OnVideoClicked = () =>
+		ad.OnVideoClicked = () =>
 		{
 			Reg.EventDispatcher.DispatchEvent(video_clicked);
 		};
 	}
 
-	void Destroy(AppHintRewardAd obj)
+	void Destroy(AppHintRewardAd ad)
 	{
-		obj.OnVideoLoaded = null;
-		obj.OnVideoRewarded = null;
-		obj.OnVideoClosed = null;
-		obj.OnVideoClicked = null;
+		ad.OnVideoLoaded = null;
+		ad.OnVideoRewarded = null;
+		ad.OnVideoClosed = null;
+		ad.OnVideoClicked = null;
 	}
 }
