@@ -455,24 +455,24 @@ public class GameHUD : MonoBehaviour {
     }
 
     public void BombStarAnim() {
-        ParticleSystem hintAnim = 
+        ParticleSystem bombStar = 
             Instantiate(BombAnimPrefab, transform);
         float width = Reg.ScreenSize.x;
         float height = Reg.ScreenSize.y;
-        hintAnim.transform.localPosition = new Vector3(-width / 2, 0, 0);
+        bombStar.transform.localPosition = new Vector3(-width / 2, 0, 0);
         Vector3 endPos = bombButton.transform.position;
-        Vector3 middlePos = (hintAnim.transform.position + endPos) / 2;
+        Vector3 middlePos = (bombStar.transform.position + endPos) / 2;
         Vector3 ctrlPos = middlePos + Vector3.up * (height / 350) + Vector3.right * (width / 200);
         Vector3[] points = new Vector3[] {
-            hintAnim.transform.position,
+            bombStar.transform.position,
             ctrlPos,
             endPos,
         };
         List<Vector3> drawPoints = PathGenerator.GetSmoothPoints(points, 20);
         tweener = DOTween.Sequence();
-        tweener.Append(hintAnim.transform.DOPath(drawPoints.ToArray(), 1f).SetEase(Ease.InSine));
+        tweener.Append(bombStar.transform.DOPath(drawPoints.ToArray(), 1f).SetEase(Ease.InSine));
         tweener.AppendCallback(() => {
-            Destroy(hintAnim.gameObject);
+            Destroy(bombStar.gameObject);
         });
         tweener.Append(bombIcon.transform.DOScale(1.2f, 0.15f));
         tweener.Append(bombIcon.transform.DOScale(1, 0.15f));
