@@ -289,8 +289,8 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
     protected override void DoOpenAction()
     {
         nextLevelButton.transform.localScale = Vector2.zero;
-        var nextLevelButtonAlphaTweener = nextLevelButton.GetComponent<CanvasGroup>();
-        nextLevelButtonAlphaTweener.alpha = 0;
+        var nextLevelButtonCanvasGroup = nextLevelButton.GetComponent<CanvasGroup>();
+        nextLevelButtonCanvasGroup.alpha = 0;
 
         base.DoOpenAction();
 
@@ -351,14 +351,14 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
             }
 
             buttonSeq.Append(nextLevelButton.transform.DOScale(1.0f, 0.3f));
-            buttonSeq.Join(nextLevelButtonAlphaTweener.DOFade(1, 0.5f));
+            buttonSeq.Join(nextLevelButtonCanvasGroup.DOFade(1, 0.5f));
 
         }
         else
         {
             buttonSeq.AppendInterval(0.5f);
             buttonSeq.Append(nextLevelButton.transform.DOScale(1.0f, 0.5f));
-            buttonSeq.Join(nextLevelButtonAlphaTweener.DOFade(1, 0.5f));
+            buttonSeq.Join(nextLevelButtonCanvasGroup.DOFade(1, 0.5f));
         }
     }
 
@@ -403,8 +403,8 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
     {
         FirebaseAnalyticsUtil.recordUserBehavior("Finish_head_coin");
         SoundHelper.Button();
-        var dialogContext = new DialogContext("levelClearDialog");
-        DialogManager.ShowDialog(DialogType.ShopDialog, dialogContext, DialogShowOption.STACK);
+        var shopContext = new DialogContext("levelClearDialog");
+        DialogManager.ShowDialog(DialogType.ShopDialog, shopContext, DialogShowOption.STACK);
 
         Reg.PlatformAPI.ReportEvent("level_clear", "click_shop", GameData.CurrentLevel.ToString());
         UserBehaviorUtil.TrackUserBehavior("level_clear", "click_shop", GameData.GetLevelName(currentLevelOrder));
