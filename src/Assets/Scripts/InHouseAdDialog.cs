@@ -32,9 +32,9 @@ public class InHouseAdDialog : DialogBase<InHouseAdDialogContext>
 	public static void ShowAd(
 	  InHouseAdLargeImg inHouseAdLargeImg)
 	{
-		var c = new InHouseAdDialogContext();
-        c.InHouseAdLargeImg = inHouseAdLargeImg;
-		DialogManager.ShowDialog(DialogType.InHouseAdDialog, c, DialogShowOption.STACK);
+		var context = new InHouseAdDialogContext();
+        context.InHouseAdLargeImg = inHouseAdLargeImg;
+		DialogManager.ShowDialog(DialogType.InHouseAdDialog, context, DialogShowOption.STACK);
     }
 
 	public override void Initialize(DialogContext context)

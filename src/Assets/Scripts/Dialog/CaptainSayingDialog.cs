@@ -142,21 +142,21 @@ public class CaptainSayingDialog : DialogBase<CaptainSayingDialogContext>
 
     private float GetLettersPrintTime(float letterPrimtTime = 0.03f)
     {
-        var tempChars = dialogContext.Items[currentIndex].Message.ToCharArray();
+        var messageChars = dialogContext.Items[currentIndex].Message.ToCharArray();
         int count = 0;
         bool isInTag = false;
 
-        foreach (char tempChar in tempChars)
+        foreach (char messageChar in messageChars)
         {
-            if (tempChar == '<')
+            if (messageChar == '<')
             {
                 isInTag = true;
             }
-            else if (tempChar == '>')
+            else if (messageChar == '>')
             {
                 isInTag = false;
             }
-            if (!isInTag && tempChar != '>')
+            if (!isInTag && messageChar != '>')
             {
                 count++;
             }

@@ -31,12 +31,12 @@ public class Alphabet : MonoBehaviour
     public LetterBgKinds GetGuideAndBgSprite(out Sprite guide,out Sprite boxBg)
     {
         int maxCount = LettrBg.Length >= Guide.Length ? Guide.Length : LettrBg.Length;
-        int num = new System.Random().Next(0, maxCount);
+        int index = new System.Random().Next(0, maxCount);
 
-        guide = Guide[num];
-        boxBg = LettrBg[num];
+        guide = Guide[index];
+        boxBg = LettrBg[index];
 
-        return (LetterBgKinds)Enum.ToObject(typeof(LetterBgKinds), num);
+        return (LetterBgKinds)Enum.ToObject(typeof(LetterBgKinds), index);
 
     }
 
