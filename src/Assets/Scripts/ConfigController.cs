@@ -69,16 +69,16 @@ public class ConfigController
 
     public static int GetLevelClearCoinCount()
     {
-        const string initKey = "level_clear";
+        const string levelClearKey = "level_clear";
         var configNode = GetTrigger("coin");
-        return configNode != null ? configNode[initKey].AsInt : 100;
+        return configNode != null ? configNode[levelClearKey].AsInt : 100;
     }
 
     public static int GetChapterClearCoinCount()
     {
-        const string initKey = "chapter_clear";
+        const string chapterClearKey = "chapter_clear";
         var configNode = GetTrigger("coin");
-        return configNode != null ? configNode[initKey].AsInt : 20;
+        return configNode != null ? configNode[chapterClearKey].AsInt : 20;
     }
 
     public static int GetFreeCoinsCount()
@@ -99,8 +99,8 @@ public class ConfigController
     {
         const string signinTestKey = "signin_test";
         var configNode = GetTrigger(signinTestKey);
-        var luckyIndex = configNode != null ? configNode.AsInt : 0;
-        if (luckyIndex == 1)
+        var signinTest = configNode != null ? configNode.AsInt : 0;
+        if (signinTest == 1)
         {
             return true;
         }
