@@ -169,7 +169,6 @@ public class SideStoryGameView : MonoBehaviour
         if (isFreeCoinRewarded)
         {
             isFreeCoinRewarded = false;
-            DialogContext context = new DialogContext("game");
             DialogManager.ShowDialog(DialogType.FreeCoinsClamDialog,
                new FreeCoinsClamDialogContext { coins = MonoSingleton<FreeCoinRewardUtil>.Instance.GetRewardNum(),
                                                 type = FreeCoinsType.VideoReward }, DialogShowOption.STACK);
@@ -210,63 +209,61 @@ public class SideStoryGameView : MonoBehaviour
 
     private void CheckUserAnswerChar(string userAnswer, string correctAnswer, UserAnswerState result)
     {
-        string s1 = userAnswer;
-        string s2 = correctAnswer;
-        var matchLetter = s1.GroupBy(x => x).Where(c => c.Count() > 1).Select(y => y.Key).ToList();
+        var matchLetter = userAnswer.GroupBy(x => x).Where(c => c.Count() > 1).Select(y => y.Key).ToList();
         List<char> letterRecord = new List<char>();
         foreach (var letter in matchLetter)
         {
-            if (s1.Count(c => c == letter) < s2.Count(c => c == letter))
+            if (userAnswer.Count(c => c == letter) < correctAnswer.Count(c => c == letter))
                 continue;
 
-            List<int> s1Index = Enumerable.Range(0, s1.Count()).Where(k => s1[k] == letter).ToList();
-            List<int> s2Index = Enumerable.Range(0, s1.Count()).Where(k => s2[k] == letter).ToList();
-            List<int> blueIndex = s2Index.Except(s2Index.Except(s1Index)).ToList();
+            List<int> userIndexes = Enumerable.Range(0, userAnswer.Count()).Where(k => userAnswer[k] == letter).ToList();
+            List<int> correctIndexes = Enumerable.Range(0, userAnswer.Count()).Where(k => correctAnswer[k] == letter).ToList();
+            List<int> blueIndex = correctIndexes.Except(correctIndexes.Except(userIndexes)).ToList();
             foreach (var blue in blueIndex)
             {
                 result.PutCharState(blue, ColorState.BLUE);
             }
-            int yellowCount = s2Index.Count() - blueIndex.Count();
-            var rest = s1Index.Except(s2Index);
-            foreach (var blue in rest)
+            int yellowCount = correctIndexes.Count() - blueIndex.Count();
+            var rest = userIndexes.Except(correctIndexes);
+            foreach (var index in rest)
             {
                 if (yellowCount > 0)
                 {
-                    result.PutCharState(blue, ColorState.YELLOW);
+                    result.PutCharState(index, ColorState.YELLOW);
                     yellowCount--;
                 }
                 else
                 {
-                    result.PutCharState(blue, ColorState.GRAY);
+                    result.PutCharState(index, ColorState.GRAY);
                 }
             }
             letterRecord.Add(letter);
         }
 
         string gray = string.Empty;
-        for (int i = 0; i < s1.Length; i++)
+        for (int i = 0; i < userAnswer.Length; i++)
         {
-            if (letterRecord.Contains(s1[i]))
+            if (letterRecord.Contains(userAnswer[i]))
             {
-                if(!s2.Contains(s1[i]))
+                if(!correctAnswer.Contains(userAnswer[i]))
                 {
-                    gray += s1[i];
+                    gray += userAnswer[i];
                 }
             }
             else
             {
-                if (s1[i] == s2[i])
+                if (userAnswer[i] == correctAnswer[i])
                 {
                     result.PutCharState(i, ColorState.BLUE);
                 }
-                else if (s2.Contains(s1[i].ToString()))
+                else if (correctAnswer.Contains(userAnswer[i].ToString()))
                 {
                     result.PutCharState(i, ColorState.YELLOW);
                 }
                 else
                 {
                     result.PutCharState(i, ColorState.GRAY);
-                    gray += s1[i];
+                    gray += userAnswer[i];
                 }
             }
         }
@@ -462,37 +459,37 @@ public class SideStoryGameView : MonoBehaviour
 
     private void OnBombClicked(AppEvent evt)
     {
-        string s = operatingZone.GetAllUselessletter();
-        if (string.IsNullOrEmpty(s))
+        string uselessLetters = operatingZone.GetAllUselessletter();
+        if (string.IsNullOrEmpty(uselessLetters))
         {
             OnHintClick(true);
             return;
         }
         SoundHelper.Button();
-        int num;
+        int count;
         switch(progressInfo.useBombCount)
         {
             case 0:
-                if(s.Length > 2)
+                if(uselessLetters.Length > 2)
                 {
-                    num = s.Length - 2;
+                    count = uselessLetters.Length - 2;
                 }
                 else
                 {
-                    num = 1;
+                    count = 1;
                 }
                 break;
 
             default:
-                num = 1;
+                count = 1;
                 break;
         }
 
-        string result = s.Substring(0, num);
-        var resultBool = CurrencyManager.GetFreeBombCount() > 0;
-        if (resultBool)
+        string bombLetters = uselessLetters.Substring(0, count);
+        var hasFreeBomb = CurrencyManager.GetFreeBombCount() > 0;
+        if (hasFreeBomb)
         {
-            operatingZone.SetUserlessLetters(result, true);
+            operatingZone.SetUserlessLetters(bombLetters, true);
             CurrencyManager.SubFreeBomb();
             progressInfo.useBombCount++;
             GameData.SaveSideProgress();
@@ -502,7 +499,7 @@ public class SideStoryGameView : MonoBehaviour
         }
         else if (CurrencyManager.DiamondCount >= 60)
         {
-            operatingZone.SetUserlessLetters(result, true);
+            operatingZone.SetUserlessLetters(bombLetters, true);
             CurrencyManager.SubDiamond(60);
             progressInfo.useBombCount++;
             GameData.SaveSideProgress();
@@ -527,13 +524,13 @@ public class SideStoryGameView : MonoBehaviour
             return;
         }
         SoundHelper.Button();
-        bool result = false;
+        bool hasFreeBomb = false;
         if(isBomb)
         {
-            result = CurrencyManager.GetFreeBombCount() > 0;
+            hasFreeBomb = CurrencyManager.GetFreeBombCount() > 0;
         }
 
-        if(result)
+        if(hasFreeBomb)
         {
             DisplayHint(isBomb);
             CurrencyManager.SubFreeBomb();
@@ -635,13 +632,13 @@ public class SideStoryGameView : MonoBehaviour
 
     private void UseFreeBomb(AppEvent evt)
     {
-        string s = operatingZone.GetAllUselessletter();
-        if (string.IsNullOrEmpty(s))
+        string uselessLetters = operatingZone.GetAllUselessletter();
+        if (string.IsNullOrEmpty(uselessLetters))
         {
             return;
         }
-        int num = progressInfo.useBombCount == 0 && s.Length > 2 ? s.Length - 2 : 1;
-        operatingZone.SetUserlessLetters(s.Substring(0, num), true);
+        int count = progressInfo.useBombCount == 0 && uselessLetters.Length > 2 ? uselessLetters.Length - 2 : 1;
+        operatingZone.SetUserlessLetters(uselessLetters.Substring(0, count), true);
         GameData.SaveSideProgress();
     }
 }
