@@ -18,7 +18,7 @@ public class DialogManager {
     public static void ShowDialog(DialogType dialogType, DialogContext context, DialogShowOption option = DialogShowOption.STACK) {
 		var prefab = Resources.Load<DialogBase>(string.Format("Dialogs/{0}", dialogType));
 		if (prefab != null) {
-			DialogBase dialog = GameObject.Instantiate(prefab) as DialogBase;
+			DialogBase dialog = GameObject.Instantiate(prefab);
 			dialog.Initialize (context);
 
 			ShowDialog(dialog, option);
@@ -36,7 +36,7 @@ public class DialogManager {
         } else {
             var prefab = Resources.Load<Toast>(string.Format("Dialogs/{0}", "Toast"));
             if (prefab != null) {
-                toastObject = GameObject.Instantiate(prefab) as Toast;
+                toastObject = GameObject.Instantiate(prefab);
                 toastObject.Initialize(null);
                 toastObject.UpdateToast(toast, dismissCallback);
 

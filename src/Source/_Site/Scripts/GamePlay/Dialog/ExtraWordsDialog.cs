@@ -145,7 +145,7 @@ public class ExtraWordsDialog : DialogBase<DialogContext>
         boxes = boxes ?? new List<ExtraWordBox>();
         foreach (var w in words)
         {
-            ExtraWordBox box = (ExtraWordBox)Instantiate(boxPrefab);
+            ExtraWordBox box = Instantiate(boxPrefab);
             box.transform.SetParent(wordsContinaer, false);
             box.UpdateStr(w);
             box.gameObject.SetActive(true);
