@@ -96,7 +96,6 @@ public class DialogManager {
             DialogBase dialog = dialogQueue.Last();
             if (null != dialog && dialog.ShouldCloseOnEscape()) {
                 if (dialog.Closable()) {
-                    var name = dialog.name;
                     dialogQueue.RemoveAt(dialogQueue.Count - 1);
                     topIndex--;
                     dialog.OnEscapeClose();

@@ -130,8 +130,7 @@ public class LevelProgressInfo {
 	/// </summary>
 	/// <returns><c>true</c>, if letters contain answer, <c>false</c> otherwise.</returns>
 	public bool LettersContainAnswer() {
-		var result = Letters.Contains (Answer);
-		return result;
+		return Letters.Contains (Answer);
 	}
 
     public static LevelProgressInfo GenerateInfo(int levelOrder)
@@ -144,8 +143,7 @@ public class LevelProgressInfo {
             {
                 helpers += GameData.GetSupplyLetter(helpers);
             }
-            var progressInfo = new LevelProgressInfo(levelOrder, levelInfo.Answer, helpers, levelInfo.Hint, levelInfo.FrozenLetters, levelInfo.KeepLetters);
-            return progressInfo;
+            return new LevelProgressInfo(levelOrder, levelInfo.Answer, helpers, levelInfo.Hint, levelInfo.FrozenLetters, levelInfo.KeepLetters);
         } else {
             return new LevelProgressInfo(levelOrder, levelInfo.Answer, levelInfo.GiveLetters, levelInfo.Hint, levelInfo.FrozenLetters, levelInfo.KeepLetters);
         }
@@ -161,8 +159,7 @@ public class LevelProgressInfo {
             {
                 helpers += GameData.GetSupplyLetter(helpers);
             }
-            var progressInfo = new LevelProgressInfo(levelOrder, levelInfo.Answer, helpers, levelInfo.Hint, string.Empty, levelInfo.KeepLetters);
-            return progressInfo;
+            return new LevelProgressInfo(levelOrder, levelInfo.Answer, helpers, levelInfo.Hint, string.Empty, levelInfo.KeepLetters);
         }
         else
         {
@@ -180,8 +177,7 @@ public class LevelProgressInfo {
             {
                 helpers += GameData.GetSupplyLetter(helpers);
             }
-            var progressInfo = new LevelProgressInfo(levelOrder, levelInfo.Answer, helpers, levelInfo.Hint, string.Empty, levelInfo.KeepLetters);
-            return progressInfo;
+            return new LevelProgressInfo(levelOrder, levelInfo.Answer, helpers, levelInfo.Hint, string.Empty, levelInfo.KeepLetters);
         }
         else
         {

@@ -10,11 +10,9 @@ public class SupplyLetter {
         var n_letter = jsonNode["l"].Value;
         var n_chance = jsonNode["r"].AsFloat;
 
-        var n_Obj = new SupplyLetter {
+        return new SupplyLetter {
             letter = n_letter,
             chance = n_chance
         };
-
-        return n_Obj;
     }
 }

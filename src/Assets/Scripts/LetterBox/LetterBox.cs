@@ -169,8 +169,6 @@ public class LetterBox : MonoBehaviour
     }
     public void UpdateUIChallenge()
     {
-        int bgKind = (int)BgKinds;
-
         if (LetterInfo.state == ColorState.GRAY)
         {
             ChangeButtonState(stateBgSprites[1]);
@@ -199,8 +197,6 @@ public class LetterBox : MonoBehaviour
 
     public void UpdateUI(bool isClickBomb = false)
     {
-        int bgKind = (int)BgKinds;
-
         if (challengeMode)
         {
             UpdateUIChallenge();

@@ -63,8 +63,7 @@ public class RateUsDialog : DialogBase<RateUsDialogContext>
 
     void OnStarSliderChangeValue(float value)
     {
-        float v = value * 5f;
-        index = Mathf.CeilToInt(v);
+        index = Mathf.CeilToInt(value * 5f);
         UpdateRateStars();
     }
 
