@@ -227,7 +227,7 @@ public class GameViewChallenge : MonoBehaviour
             else
             {
                 state.WordState = WordState.WRONG_ANSWER;
-                CheckUserAnswerB(userAnswer, correctAnswer, state);
+                CheckUserAnswerChar(userAnswer, correctAnswer, state);
             }
         }
         else
@@ -237,7 +237,7 @@ public class GameViewChallenge : MonoBehaviour
         return state;
     }
 
-    private void CheckUserAnswerB(string userAnswer, string correctAnswer, UserAnswerState result)
+    private void CheckUserAnswerChar(string userAnswer, string correctAnswer, UserAnswerState result)
     {
         string uselessLetters = string.Empty;
         string correctLetters = string.Empty;
