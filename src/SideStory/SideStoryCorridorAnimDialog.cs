@@ -49,10 +49,10 @@ public class SideStoryCorridorAnimDialog : DialogBase<DramaContext>
                     DramaCallback callback = animator.GetComponent<DramaCallback>();
                     if (null != callback)
                     {
-                        int loops2 = -1;
+                        int count = -1;
                         callback.OnDramaStepCompleted = delegate (int loops)
                         {
-                            if (++loops2 == loops)
+                            if (++count == loops)
                             {
                                 callback.OnDramaStepCompleted = null;
                                 callback = null;

@@ -114,9 +114,9 @@ public class SceneNavigator : MonoBehaviour {
     private void OnTransitionExit(TransitionType transitionType) {
         // 8: destroy Transition's game object
         if (null != currentTransition) {
-            var temp = currentTransition;
+            var transition = currentTransition;
             currentTransition = null;
-            temp.DestroySelf();
+            transition.DestroySelf();
         }
         // 9: Unlockblock input from user
         IsInTransition = false;
